@@ -123,7 +123,7 @@ public class Blender : MonoBehaviour {
 	
 	public void OnLinkedDisassemble(DisassembleState distate) {
 		
-		if(distate!=DisassembleState.Intact) {
+		if(distate!=DisassembleState.Assembled) {
 			Off();
 			if(jarBlade)
 				jarBlade.Off();

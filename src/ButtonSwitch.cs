@@ -76,7 +76,7 @@ public class ButtonSwitch : MonoBehaviour {
 
 	public void OnLinkedDisassemble(DisassembleState distate) {
 		
-		if(distate!=DisassembleState.Intact) 
+		if(distate!=DisassembleState.Assembled) 
 			canOn=false;
 	}
 }

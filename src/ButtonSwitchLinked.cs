@@ -68,7 +68,7 @@ public class ButtonSwitchLinked : MonoBehaviour {
 
 	public void OnLinkedDisassemble(DisassembleState distate) {
 		
-		if(distate!=DisassembleState.Intact) 
+		if(distate!=DisassembleState.Assembled) 
 			canOn=false;
 	}
 }

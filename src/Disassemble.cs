@@ -211,7 +211,7 @@ public class Disassemble : MonoBehaviour {
   }
   
   public void OnDisassemble() {
-    if (disassembleState == DisassembleState.Undisassembled) {
+    if (disassembleState == DisassembleState.Assembled) {
       if (audio && disassembleSound) {
         print("play sound "+gameObject+" "+disassembleSound);
         audio.PlayOneShot(disassembleSound);
@@ -301,7 +301,7 @@ public class Disassemble : MonoBehaviour {
         if (!CanDisassemble()) {
           // can drag reconstrain pieces
           Reconstrain rec = GetComponent<Reconstrain>();
-          if (rec != null && rec.GetCurrentConstraint() != null && rec.GetCurrentConstraint().constrainCondition == Reconstrain.Constraint.ConstrainCondition.SameName) {
+          if (rec != null && rec.GetCurrentConstraint() != null && rec.GetCurrentConstraint().constrainCondition == ConstraintCondition.SameName) {
             return false;
           }
         }
@@ -355,7 +355,7 @@ public class Disassemble : MonoBehaviour {
       }
     }
     
-    if (disassembleState == DisassembleState.Undisassembled) {
+    if (disassembleState == DisassembleState.Assembled) {
       OnDisassemble();
     }
 

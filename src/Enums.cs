@@ -43,7 +43,12 @@ public enum DisassembleState
 
 public enum ConstraintCondition
 {
-    Disassembled, Detach, LinkedDisassemble
+    Disassembled, Detach, LinkedDisassemble, SameName
+}
+
+public enum MovementState
+{
+    MovingUp,
 }
 
 

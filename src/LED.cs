@@ -49,7 +49,7 @@ public class LED : MonoBehaviour
 	
 	public void OnLinkedDisassemble(DisassembleState distate)
 	{
-		if(distate != DisassembleState.Normal)
+		if(distate != DisassembleState.Assembled)
 		{
 			if(negateLogic)
 				On();

@@ -69,7 +69,7 @@ public class LEDColor : MonoBehaviour
 	
 	public void OnLinkedDisassemble(DisassembleState distate)
 	{
-		if(distate != DisassembleState.Normal)
+		if(distate != DisassembleState.Assembled)
 		{
 			Off();
 			canOn = false;

@@ -79,7 +79,7 @@ public class LEDTexture : MonoBehaviour
 	
 	public void OnLinkedDisassemble(DisassembleState distate)
 	{
-		if(distate != DisassembleState.Normal)
+		if(distate != DisassembleState.Assembled)
 		{
 			Off();
 			

@@ -1,11 +1,5 @@
 using UnityEngine;
 
-public enum LinkedMovementMode
-{
-	Rotation,
-	Translation
-}
-
 public class LinkedMovement : MonoBehaviour {
 	
 	public LinkedMovementMode linkedMovementMode;

@@ -1,12 +1,6 @@
 using UnityEngine;
 using System.Reflection;
 
-public enum LinkedCondition
-{
-	Movement,
-	Rotation
-}
-
 public class LinkedVariable : MonoBehaviour {
 	
 	public LinkedCondition linkedCondition;

@@ -140,7 +140,7 @@ public class Motor : MonoBehaviour
 	
 	public void OnLinkedDisassemble(DisassembleState distate)
 	{
-		if(distate != DisassembleState.Normal)
+		if(distate != DisassembleState.Assembled)
 		{
 			StartCoroutine(Off());
 			

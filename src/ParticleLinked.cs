@@ -48,7 +48,7 @@ public class ParticleLinked : MonoBehaviour
 	
 	public void OnLinkedDisassemble(DisassembleState distate)
 	{
-		if(distate != DisassembleState.Normal)
+		if(distate != DisassembleState.Assembled)
 		{
 			StartCoroutine(Off ());
 			
