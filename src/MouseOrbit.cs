@@ -145,6 +145,7 @@ public class MouseOrbit : MonoBehaviour {
 						return;
 					}
 					r = FindCameraScreenPointToRay(Input.mousePosition);
+					TouchTarget(r, out hit, layerMask);
 				}
 				else if (Input.GetTouch(0).phase == TouchPhase.Began)
 				{
@@ -251,6 +252,7 @@ public class MouseOrbit : MonoBehaviour {
 					return;
 				}
 				r = FindCameraScreenPointToRay(Input.mousePosition);
+				TouchTarget(r, out hit, layerMask);
 			} else if (!isDragging && Input.GetMouseButton(0)) {
 				// Camera pan
 				if (ProcessHitCameraLook(Input.mousePosition)) {
@@ -319,6 +321,22 @@ public class MouseOrbit : MonoBehaviour {
 		deadZones.Clear();
 	}
 	 
+	// Select the touched part, turn the camera to it and tell it it was touched
+	private void TouchTarget(Ray r, out RaycastHit hit, int layerMask) {
+		if (!Physics.Raycast(r, out hit, 100, layerMask)) {
+			return;
+		}
+		Transform touched = FindHitTargetTransform(hit.collider.transform);
+		if (!touched.GetComponent<TouchAnim>()) {
+			return;
+		}
+		HighlightSelected(false);
+		target = touched;
+		HighlightSelected(true);
+		SetCameraTarget();
+		target.gameObject.SendMessage("OnTouch", null, SendMessageOptions.DontRequireReceiver);
+	}
+	
 	// Set the cameraTarget's positiona and rotation according to the position and 
 	// rotation of the real target object.
 	public void SetCameraTarget() {

@@ -30,15 +30,56 @@ public abstract class Scene {
 		return go.AddComponent<T>();
 	}
 
-	// A part with a Disassemble, its prepared rigidbody and TouchAnim.
-	protected static Disassemble Part(string name, GameObject parent, Vector3 constrainDirection, float constrainDistance) {
-		GameObject go = Make(name, parent, parent ? parent.transform.position : Vector3.zero);
-		Disassemble dis = go.AddComponent<Disassemble>();
+	protected static Material Paint(GameObject go, Color color) {
+		Material material = new Material();
+		material.color = color;
+		Add<Renderer>(go).material = material;
+		return material;
+	}
+
+	// A part as a scene holds it: Disassemble, PrepRigidbody, TouchAnim, a box and a white material.
+	protected static Disassemble Part(string name, GameObject parent, Vector3 constrainDirection, float constrainDistance, Vector3 position = new Vector3()) {
+		GameObject go = Make(name, parent, position);
+		Disassemble dis = Add<Disassemble>(go);
 		dis.constrainDirection = constrainDirection;
 		dis.constrainDistance = constrainDistance;
-		go.AddComponent<PrepRigidbody>();
-		go.AddComponent<TouchAnim>().highlightOnSelect = false;
+		Add<PrepRigidbody>(go);
+		Add<TouchAnim>(go);
+		Add<BoxCollider>(go);
+		Paint(go, Color.white);
 		return dis;
+	}
+
+	// The main camera at position, looking along z, with MouseOrbit.
+	protected static MouseOrbit MainCamera(Vector3 position) {
+		GameObject cam = Make("Main Camera", null, position);
+		cam.tag = "MainCamera";
+		Add<Camera>(cam);
+		return Add<MouseOrbit>(cam);
+	}
+
+	// Where the main camera shows a world point on the screen.
+	protected static Vector3 ScreenOf(Vector3 world) {
+		Vector3 p = Camera.main.transform.InverseTransformPoint(world);
+		float tan = Mathf.Tan(Camera.main.fieldOfView * Mathf.Deg2Rad / 2f);
+		return new Vector3((0.5f + p.x / p.z / (2f * tan * Screen.width / Screen.height)) * Screen.width, (0.5f + p.y / p.z / (2f * tan)) * Screen.height, 0f);
+	}
+
+	// The player presses the left mouse button over a screen point for a frame.
+	protected static void Press(Vector3 screen) {
+		Input.mousePosition = screen;
+		Input.SetMouseButton(0, true);
+		Frames();
+	}
+
+	protected static void Release() {
+		Input.SetMouseButton(0, false);
+		Frames();
+	}
+
+	protected static void Click(Vector3 world) {
+		Press(ScreenOf(world));
+		Release();
 	}
 }
 
