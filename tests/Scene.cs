@@ -30,6 +30,24 @@ public abstract class Scene {
 		return go.AddComponent<T>();
 	}
 
+	protected static AudioClip Clip(string name, float seconds = 1f) {
+		return AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
+	}
+
+	protected static Listener Listen(params Disassemble[] parts) {
+		Listener listener = Add<Listener>(Make("listener"));
+		foreach (Disassemble part in parts) {
+			part.listeners = new GameObject[] { listener.gameObject };
+		}
+		return listener;
+	}
+
+	// A hit on the collider of this part, as the physics engine reports it.
+	protected static Collision Hit(Component part, float speed, Collider other = null) {
+		ContactPoint contact = new ContactPoint { thisCollider = part.collider, otherCollider = other };
+		return new Collision { relativeVelocity = new Vector3(0f, speed, 0f), collider = other, contacts = new ContactPoint[] { contact } };
+	}
+
 	protected static Material Paint(GameObject go, Color color) {
 		Material material = new Material();
 		material.color = color;
@@ -108,4 +126,5 @@ public class Listener : MonoBehaviour {
 	void OnLinkedRotation(float angle) { Got("OnLinkedRotation", angle); }
 	void OnLinkedDisassemble(DisassembleState state) { Got("OnLinkedDisassemble", state); }
 	void OnLinkedTouch(bool on) { Got("OnLinkedTouch", on); }
+	void OnBreak(float speed) { Got("OnBreak", speed); }
 }

@@ -104,8 +104,7 @@ public class TakingApartTests : Scene {
 		GameObject body = Make("case");
 		Add<Rigidbody>(body);
 		Disassemble lid = Part("lid", body, Vector3.up, 0.5f);
-		Listener listener = Add<Listener>(Make("listener"));
-		lid.listeners = new GameObject[] { listener.gameObject };
+		Listener listener = Listen(lid);
 		Frames();
 		lid.GetComponent<TouchAnim>().OnSelected();
 
@@ -138,5 +137,472 @@ public class TakingApartTests : Scene {
 
 		Assert.Equal(DisassembleState.Assembled, lid.disassembleState);
 		Assert.Same(body.transform, lid.transform.parent);
+	}
+
+	static Vector3 OnCircle(float degrees) {
+		return new Vector3((float)System.Math.Cos(degrees * Mathf.Deg2Rad), Mathf.Sin(degrees * Mathf.Deg2Rad), 0f);
+	}
+
+	[Fact]
+	public void A3_TurnPartOnItsRotationConstraint() {
+		GameObject body = Make("case");
+		Add<Rigidbody>(body);
+		Disassemble knob = Part("knob", body, Vector3.zero, 0f);
+		knob.rotationDirection = Vector3.forward;
+		knob.rotationAngle = 90f;
+		Listener listener = Listen(knob);
+		Frames();
+		knob.GetComponent<TouchAnim>().OnSelected();
+
+		Assert.True(knob.StartDrag(OnCircle(0f)));
+		knob.DoDrag(OnCircle(0f));
+		knob.DoDrag(OnCircle(45f));
+		Assert.Equal(45f, knob.transform.localEulerAngles.z, 3);
+		knob.ResetProgressRotation();
+		knob.DoDrag(OnCircle(45f));
+		knob.DoDrag(OnCircle(75f));
+		Assert.Equal(75f, knob.transform.localEulerAngles.z, 3);
+		Assert.Equal(DisassembleState.InProgress, knob.disassembleState);
+		knob.DoDrag(OnCircle(135f));
+
+		Assert.Equal(new[] { 45f, 30f, 90f }, listener.Of<float>("OnLinkedRotation").ConvertAll(a => (float)System.Math.Round(a, 3)));
+		Assert.Equal(DisassembleState.Disassembled, knob.disassembleState);
+		Assert.Null(knob.transform.parent);
+	}
+
+	[Fact]
+	public void A4_HeldMouseOrbitsAndTheWheelZooms() {
+		MouseOrbit orbit = MainCamera(new Vector3(0f, 0f, -5f));
+		Transform cam = orbit.transform;
+		Frames();
+		Press(new Vector3(100f, 100f, 0f));
+
+		Input.SetAxis("Mouse X", 1f);
+		Frames();
+		Assert.Equal(-5f * Mathf.Sin(10f * Mathf.Deg2Rad), cam.position.x, 3);
+		Input.SetAxis("Mouse Y", -5f);
+		Frames();
+		Assert.Equal(24f, cam.eulerAngles.x, 2);
+		Input.SetAxis("Mouse Y", -20f);
+		Frames();
+		Assert.Equal(24f, cam.eulerAngles.x, 2);
+		Release();
+
+		Input.SetAxis("Mouse ScrollWheel", 0.2f);
+		Frames();
+		Assert.Equal(4f, cam.position.magnitude, 3);
+		Input.SetAxis("Mouse ScrollWheel", 0.75f);
+		Frames();
+		Assert.Equal(4f, cam.position.magnitude, 3);
+	}
+
+	[Fact]
+	public void A4_ZonesPanOrSwallowThePress() {
+		MouseOrbit orbit = MainCamera(new Vector3(0f, 0f, -5f));
+		Disassemble lid = Part("lid", null, Vector3.up, 0.5f);
+		Frames();
+		Vector3 onLid = ScreenOf(lid.transform.position);
+		Rect guiRect = new Rect(onLid.x - 5f, Screen.height - onLid.y - 5f, 10f, 10f);
+
+		orbit.SetGuiElements(new Rect[] { guiRect });
+		Click(lid.transform.position);
+		Assert.Null(orbit.target);
+
+		orbit.SetCameraLookZone(new Rect(0f, 0f, 200f, 200f));
+		Press(new Vector3(100f, Screen.height - 100f, 0f));
+		Input.SetAxis("Mouse X", 0.2f);
+		Frames();
+		Assert.Equal(new Vector3(0f, 0f, -5f), orbit.transform.position);
+		Assert.NotEqual(Vector3.zero, orbit.GetCameraTarget().position);
+		Release();
+
+		Vector3 target = orbit.GetCameraTarget().position;
+		Press(new Vector3(500f, 300f, 0f));
+		orbit.SetDeadZones(new Rect[] { new Rect(450f, 400f, 100f, 100f) });
+		Input.SetAxis("Mouse X", 1f);
+		Frames();
+		Assert.Equal(new Vector3(0f, 0f, -5f), orbit.transform.position);
+		Assert.Equal(target, orbit.GetCameraTarget().position);
+	}
+
+	static Touch Finger(TouchPhase phase, Vector2 position, Vector2 delta) {
+		return new Touch { phase = phase, position = position, deltaPosition = delta, deltaTime = 0.02f };
+	}
+
+	[Fact]
+	public void A4_TouchOrbitsWithOneFingerAndPinchZoomsWithTwo() {
+		Application.platform = RuntimePlatform.Android;
+		MouseOrbit orbit = MainCamera(new Vector3(0f, 0f, -5f));
+		Frames();
+		Input.SetTouches(Finger(TouchPhase.Moved, new Vector2(500f, 300f), new Vector2(10f, 0f)));
+		Input.SetAxis("Mouse X", 1f);
+		Frames();
+		Assert.True(orbit.transform.position.x < -0.1f);
+
+		float distance = orbit.transform.position.magnitude;
+		Input.SetTouches(Finger(TouchPhase.Moved, new Vector2(300f, 300f), new Vector2(-100f, 0f)), Finger(TouchPhase.Moved, new Vector2(700f, 300f), new Vector2(100f, 0f)));
+		Frames();
+		Assert.True(orbit.transform.position.magnitude < distance - 0.01f);
+	}
+
+	[Fact]
+	public void A4_ThreeDSplitsTheViewWithTheSecondaryCamera() {
+		MouseOrbit orbit = MainCamera(new Vector3(0f, 0f, -5f));
+		Frames();
+		orbit.turnOn3D = true;
+		orbit.CrossEye3D();
+		Camera second = GameObject.Find("Secondary Camera").GetComponent<Camera>();
+		Assert.Equal(new Rect(0f, 0f, 0.5f, 1f), Camera.main.rect);
+		Assert.Equal(new Rect(0.5f, 0f, 0.5f, 1f), second.rect);
+		Assert.True(second.enabled);
+		Assert.Equal(2f, Vector3.Angle(second.transform.position, orbit.transform.position), 2);
+
+		Vector3 before = orbit.transform.position;
+		Frames();
+		orbit.Wiggle();
+		Assert.Equal(16f * 0.02f, Vector3.Angle(before, orbit.transform.position), 2);
+
+		orbit.turnOn3D = false;
+		orbit.StraightEye3D();
+		Assert.False(second.enabled);
+		Assert.Equal(new Rect(0f, 0f, 1f, 1f), Camera.main.rect);
+	}
+
+	Bomb MakeBomb() {
+		Bomb bomb = Add<Bomb>(Make("bomb"));
+		bomb.bombSoundClip = Clip("boom");
+		bomb.bombEmitters = new ParticleEmitter[0];
+		bomb.bombExplosions = new BombExplosion[0];
+		return bomb;
+	}
+
+	[Fact]
+	public void A6_BombExplodesThePartsInItsRadius() {
+		GameObject body = Make("case");
+		Disassemble lid = Part("lid", body, Vector3.up, 0.5f, Vector3.up);
+		Listener listener = Listen(lid);
+		Disassemble far = Part("far", body, Vector3.up, 0.5f, new Vector3(20f, 0f, 0f));
+		ParticleEmitter sparks = Add<ParticleEmitter>(Make("sparks"));
+		sparks.emit = false;
+		sparks.maxEmission = 50f;
+		GameObject blast = Make("blast");
+		blast.SetActive(false);
+		Bomb bomb = MakeBomb();
+		bomb.bombEmitters = new ParticleEmitter[] { sparks };
+		bomb.bombExplosions = new BombExplosion[] { new BombExplosion { explosion = blast, delay = 0.05f } };
+		bomb.emitterDestroyDelay = 0.1f;
+		Frames();
+
+		bomb.SendMessage("OnBomb");
+		Assert.Equal(0.05f, Time.timeScale);
+		Assert.Equal(DisassembleState.Disassembled, lid.disassembleState);
+		Assert.True(lid.rigidbody.velocity.y > 0f);
+		Assert.Equal(new[] { DisassembleState.Disassembled }, listener.Of<DisassembleState>("OnLinkedDisassemble"));
+		Assert.Equal(DisassembleState.Assembled, far.disassembleState);
+		Assert.True(GameObject.Find("Bomb sound").audio.isPlaying);
+		ParticleEmitter clone = GameObject.Find("sparks(Clone)").GetComponent<ParticleEmitter>();
+		Assert.True(clone.emit);
+		Assert.Null(GameObject.Find("blast(Clone)"));
+
+		Frames(1, 1f);
+		Assert.False(bomb);
+		Assert.NotNull(GameObject.Find("blast(Clone)"));
+		Assert.Equal(50f, clone.maxEmission);
+		Frames(2, 1f);
+		Assert.Equal(0f, clone.maxEmission);
+	}
+
+	[Fact]
+	public void A6_TriggeredBombWaitsForTheMiddleButton() {
+		Disassemble lid = Part("lid", null, Vector3.up, 0.5f, Vector3.up);
+		Bomb bomb = MakeBomb();
+		bomb.bombTrigger = true;
+		Frames();
+		bomb.SendMessage("OnBomb");
+		Frames();
+		Assert.Equal(DisassembleState.Assembled, lid.disassembleState);
+
+		Input.SetMouseButton(2, true);
+		Frames();
+		Assert.Equal(DisassembleState.Disassembled, lid.disassembleState);
+	}
+
+	[Fact]
+	public void A6_ExplosionFreesChildrenButNotPartsThatCantExplode() {
+		Disassemble top = Part("top", null, Vector3.up, 0.5f);
+		Add<FixedJoint>(top.gameObject);
+		Disassemble screw = Part("screw", top.gameObject, Vector3.up, 0.1f, new Vector3(0f, 0.5f, 0f));
+		Disassemble nut = Part("nut", null, Vector3.up, 0.1f, new Vector3(0f, -1f, 0f));
+		nut.canExplode = false;
+		Frames();
+
+		MakeBomb().SendMessage("OnBomb");
+		Frames();
+
+		Assert.Equal(DisassembleState.Disassembled, top.disassembleState);
+		Assert.Null(top.GetComponent<FixedJoint>());
+		Assert.Equal(DisassembleState.Disassembled, screw.disassembleState);
+		Assert.Null(screw.transform.parent);
+		Assert.NotNull(screw.rigidbody);
+		Assert.Equal(DisassembleState.Assembled, nut.disassembleState);
+	}
+
+	[Fact]
+	public void A7_HardHitBreaksAndReleasesThePlainChildren() {
+		GameObject vase = Make("vase");
+		Add<Rigidbody>(vase);
+		Breakable breakable = Add<Breakable>(vase);
+		breakable.breakSound = Clip("crash");
+		breakable.selfDestruct = true;
+		Listener listener = Add<Listener>(Make("listener"));
+		breakable.breakListeners = new GameObject[] { listener.gameObject };
+		GameObject shard = Make("shard", vase);
+		Add<PrepRigidbody>(shard);
+		Paint(shard, Color.white);
+		shard.renderer.enabled = false;
+		Add<TouchAnimLinked>(shard);
+		Disassemble handle = Part("handle", vase, Vector3.up, 0.5f);
+		Frames();
+
+		vase.SendMessage("OnCollisionEnter", Hit(vase.transform, 1f));
+		Assert.False(shard.renderer.enabled);
+		vase.SendMessage("OnCollisionEnter", Hit(vase.transform, 1.5f));
+		Frames();
+
+		Assert.True(shard.renderer.enabled);
+		Assert.True(shard.GetComponent<Disassemble>().isOptional);
+		Assert.Equal(DisassembleState.Disassembled, shard.GetComponent<Disassemble>().disassembleState);
+		Assert.NotNull(shard.GetComponent<TouchAnim>());
+		Assert.Null(shard.GetComponent<TouchAnimLinked>());
+		Assert.Null(shard.transform.parent);
+		Assert.Equal(DisassembleState.Assembled, handle.disassembleState);
+		Assert.Equal(new[] { 1.5f }, listener.Of<float>("OnBreak"));
+		Assert.True(GameObject.Find("Break sound").audio.isPlaying);
+		Assert.False(vase);
+	}
+
+	[Fact]
+	public void A7_ExplosionBreaksWithoutTellingListenersAndExplodesTheChildren() {
+		GameObject vase = Make("vase");
+		Add<Rigidbody>(vase);
+		Listener listener = Add<Listener>(Make("listener"));
+		Add<Breakable>(vase).breakListeners = new GameObject[] { listener.gameObject };
+		GameObject shard = Make("shard", vase, new Vector3(0f, 0.5f, 0f));
+		Add<PrepRigidbody>(shard);
+		Add<BoxCollider>(shard);
+		Paint(shard, Color.white);
+		Frames();
+
+		MakeBomb().SendMessage("OnBomb");
+		Frames();
+
+		Assert.True(shard.GetComponent<Disassemble>().isExploded);
+		Assert.True(shard.rigidbody.velocity.y > 0f);
+		Assert.Empty(listener.names);
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void A7_GlassBreaksIntoEmittingShards(bool explode) {
+		GameObject pane = Make("pane");
+		Glass glass = Add<Glass>(pane);
+		glass.glass = Make("glass", pane);
+		Paint(glass.glass, Color.white);
+		GameObject shards = Make("shards", pane);
+		ParticleEmitter emitter = Add<ParticleEmitter>(shards);
+		emitter.emit = false;
+		Add<WorldParticleCollider>(shards);
+		Frames();
+
+		if (explode) {
+			pane.SendMessage("OnExplode", null);
+		} else {
+			pane.SendMessage("OnCollisionEnter", Hit(pane.transform, 0.5f));
+			Assert.False(glass.broken);
+			pane.SendMessage("OnCollisionEnter", Hit(pane.transform, 2f));
+		}
+		Frames();
+
+		Assert.True(glass.broken);
+		Assert.True(emitter.emit);
+		Assert.Null(shards.transform.parent);
+		Assert.Equal(explode, shards.GetComponent<WorldParticleCollider>() == null);
+		glass.HideGlass();
+		Assert.False(glass.glass.renderer.enabled);
+		GameObject glassObject = glass.glass;
+		glass.DestroyGlass();
+		Frames();
+		Assert.False(glassObject);
+		Assert.Null(glass.glass);
+	}
+
+	[Fact]
+	public void A8_HardHitKnocksPartOffAndWakesItLater() {
+		GameObject body = Make("case");
+		Add<Rigidbody>(body);
+		Disassemble lid = Part("lid", body, Vector3.up, 0.5f);
+		lid.collisionThreshold = 2f;
+		Frames();
+
+		lid.SendMessage("OnCollisionEnter", Hit(lid, 2f));
+		Assert.Equal(DisassembleState.Assembled, lid.disassembleState);
+		lid.SendMessage("OnCollisionEnter", Hit(lid, 3f));
+		Assert.Equal(DisassembleState.Disassembled, lid.disassembleState);
+		Assert.Null(lid.transform.parent);
+
+		lid.rigidbody.isKinematic = true;
+		lid.rigidbody.useGravity = false;
+		lid.SendMessage("OnCollisionEnter", Hit(lid, 0.1f));
+		Assert.False(lid.rigidbody.isKinematic);
+		Assert.True(lid.rigidbody.useGravity);
+	}
+
+	[Fact]
+	public void A8_HitOnAChildWithItsOwnThresholdGoesToTheChild() {
+		Disassemble body = Part("case", null, Vector3.up, 0.5f);
+		body.collisionThreshold = 100f;
+		Add<Rigidbody>(body.gameObject);
+		Disassemble knob = Part("knob", body.gameObject, Vector3.up, 0.5f);
+		knob.collisionThreshold = 1f;
+		Frames();
+
+		body.SendMessage("OnCollisionEnter", Hit(knob, 2f));
+
+		Assert.Equal(DisassembleState.Disassembled, knob.disassembleState);
+		Assert.Equal(DisassembleState.Assembled, body.disassembleState);
+	}
+
+	[Fact]
+	public void A8_AutoDisassembleAndCleanup() {
+		Disassemble screw = Part("screw", null, Vector3.up, 0.1f);
+		Disassemble cover = Part("cover", null, Vector3.up, 0.5f);
+		cover.prerequisites = new GameObject[] { screw.gameObject };
+		cover.autoDisassemble = true;
+		cover.rigidbodyDieTime = 1f;
+		PrepRigidbody prep = cover.GetComponent<PrepRigidbody>();
+		prep.freezePosition[1] = true;
+		Disassemble fallen = Part("fallen", null, Vector3.up, 0.5f, new Vector3(0f, -11f, 0f));
+		Frames(3);
+		Assert.Equal(DisassembleState.Assembled, cover.disassembleState);
+		Assert.False(fallen);
+
+		screw.OnDisassemble();
+		screw.OnDisassemble();
+		Frames();
+		Assert.Equal(DisassembleState.Disassembled, cover.disassembleState);
+		Assert.NotNull(cover.rigidbody);
+		cover.rigidbody.velocity = Vector3.down;
+		Frames(60);
+		Assert.NotNull(cover.rigidbody);
+
+		cover.rigidbody.velocity = Vector3.zero;
+		Frames();
+		Assert.Null(cover.rigidbody);
+		Assert.False(prep.freezePosition[1]);
+	}
+
+	[Fact]
+	public void A8_LinkedCrashTakesPartsOffWhenItsObjectArrives() {
+		Disassemble door = Part("door", null, Vector3.up, 0.5f);
+		GameObject car = Make("car");
+		GameObject other = Make("other");
+		LinkedCrash crash = Add<LinkedCrash>(Make("floor"));
+		crash.onCollisionWith = new GameObject[] { car };
+		crash.disassembleThese = new GameObject[] { door.gameObject };
+		Frames();
+
+		crash.SendMessage("OnTriggerEnter", Add<BoxCollider>(other));
+		Assert.Equal(DisassembleState.Assembled, door.disassembleState);
+		crash.SendMessage("OnTriggerEnter", Add<BoxCollider>(car));
+		Assert.Equal(DisassembleState.Disassembled, door.disassembleState);
+	}
+
+	static GameObject Sounding(string name, Vector3 position, AudioClip clip) {
+		GameObject go = Make(name, null, position);
+		Add<BoxCollider>(go);
+		Add<CollisionSound>(go).collisionSound = clip;
+		return go;
+	}
+
+	[Fact]
+	public void A9_ImpactSoundsPlayFromTheSharedPool() {
+		AudioClip clang = Clip("clang", 0.5f);
+		GameObject floor = Make("floor");
+		Add<BoxCollider>(floor).size = new Vector3(10f, 1f, 10f);
+		GameObject pebble = Make("pebble");
+		Add<BoxCollider>(pebble).size = new Vector3(0.1f, 0.1f, 0.1f);
+		GameObject[] pots = { Sounding("pot1", Vector3.zero, clang), Sounding("pot2", Vector3.zero, clang), Sounding("pot3", Vector3.zero, clang) };
+		Frames();
+
+		pots[0].SendMessage("OnCollisionEnter", Hit(pots[0].transform, 5f, pebble.collider));
+		pots[0].SendMessage("OnCollisionEnter", Hit(pots[0].transform, 1f, floor.collider));
+		Assert.Null(GameObject.Find("Collision sound pot1"));
+		foreach (GameObject pot in pots) {
+			pot.SendMessage("OnCollisionEnter", Hit(pot.transform, 5f, floor.collider));
+		}
+		AudioSource source = GameObject.Find("Collision sound pot1").audio;
+		Assert.True(source.isPlaying);
+		Assert.Same(clang, source.clip);
+		Assert.Equal(0.5f, source.volume);
+		Assert.True(GameObject.Find("Collision sound pot2").audio.isPlaying);
+		Assert.Null(GameObject.Find("Collision sound pot3"));
+
+		Frames(30);
+		Assert.Null(source.clip);
+		Assert.Equal("Collision sound", source.name);
+	}
+
+	[Fact]
+	public void A9_GlassHiddenWhileItSoundsAndNextSoundAfterBreaking() {
+		AudioClip first = Clip("first", 0.1f), second = Clip("second", 0.1f), third = Clip("third", 0.1f);
+		GameObject pane = Sounding("pane", Vector3.zero, first);
+		CollisionSound sound = pane.GetComponent<CollisionSound>();
+		sound.collisionSounds = new AudioClip[] { second, third };
+		Glass glass = Add<Glass>(pane);
+		glass.glass = Make("glass", pane);
+		Paint(glass.glass, Color.white);
+		GameObject floor = Make("floor");
+		Add<BoxCollider>(floor);
+		Frames();
+
+		pane.SendMessage("OnCollisionEnter", Hit(pane.transform, 5f, floor.collider));
+		Assert.True(glass.broken);
+		Assert.False(glass.glass.renderer.enabled);
+		Frames(10);
+		Assert.Null(glass.glass);
+		Assert.Same(second, sound.collisionSound);
+		sound.OnLinkedDisassemble(DisassembleState.Disassembled);
+		Assert.Same(third, sound.collisionSound);
+	}
+
+	[Fact]
+	public void A9_BodyEnteringWaterFastSplashes() {
+		AudioClip splashSound = Clip("splash");
+		ParticleEmitter splash = Add<ParticleEmitter>(Make("splash"));
+		splash.emit = false;
+		GameObject ripple = Make("ripple");
+		ripple.SetActive(false);
+		Splash water = Add<Splash>(Make("water"));
+		water.collisionSound = splashSound;
+		water.splashThreshold = 1f;
+		water.splashPrefab = splash;
+		water.ripplePrefab = ripple;
+		water.waterLevel = 2f;
+		GameObject stone = Make("stone", null, new Vector3(3f, 2.5f, 0f));
+		Rigidbody body = Add<Rigidbody>(stone);
+		Frames();
+
+		body.velocity = new Vector3(5f, -0.5f, 0f);
+		water.SendMessage("OnTriggerEnter", Add<BoxCollider>(stone));
+		Assert.Null(GameObject.Find("splash(Clone)"));
+		body.velocity = new Vector3(0f, -3f, 0f);
+		water.SendMessage("OnTriggerEnter", stone.collider);
+
+		GameObject clone = GameObject.Find("splash(Clone)");
+		Assert.True(clone.GetComponent<ParticleEmitter>().emit);
+		Assert.Equal(new Vector3(3f, 2f, 0f), clone.transform.position);
+		Assert.Equal(new Vector3(3f, 2f, 0f), GameObject.Find("ripple(Clone)").transform.position);
+		Assert.True(GameObject.Find("Splash sound water").audio.isPlaying);
 	}
 }
