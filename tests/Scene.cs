@@ -30,6 +30,10 @@ public abstract class Scene {
 		return go.AddComponent<T>();
 	}
 
+	protected static void Near(Vector3 expected, Vector3 actual) {
+		Assert.True((expected - actual).magnitude < 1E-4f, "expected " + expected + " but got " + actual);
+	}
+
 	protected static AudioClip Clip(string name, float seconds = 1f) {
 		return AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
 	}
@@ -66,6 +70,47 @@ public abstract class Scene {
 		Add<BoxCollider>(go);
 		Paint(go, Color.white);
 		return dis;
+	}
+
+	protected static Vector3 OnCircle(float degrees) {
+		return new Vector3((float)System.Math.Cos(degrees * Mathf.Deg2Rad), Mathf.Sin(degrees * Mathf.Deg2Rad), 0f);
+	}
+
+	static void Grab(Disassemble part, Vector3 touch) {
+		part.GetComponent<TouchAnim>().OnSelected();
+		Assert.True(part.StartDrag(touch));
+		part.DoDrag(touch);
+	}
+
+	// The player drags a part along its line to these distances, then lets go.
+	protected static void Slide(Disassemble part, params float[] distances) {
+		Vector3 touch = part.transform.position + new Vector3(0.3f, 0.3f, -1f);
+		Vector3 line = part.transform.TransformDirection(part.constrainDirection.normalized);
+		float start = part.GetDistanceMoved();
+		Grab(part, touch);
+		foreach (float distance in distances) {
+			part.DoDrag(touch + line * (distance - start));
+		}
+		part.StopDrag();
+	}
+
+	// The player turns a part about its z axis to these angles, then lets go.
+	protected static void Turn(Disassemble part, params float[] degrees) {
+		Vector3 center = part.transform.position;
+		Grab(part, center + OnCircle(part.transform.localEulerAngles.z));
+		foreach (float angle in degrees) {
+			part.DoDrag(center + OnCircle(angle));
+		}
+		part.StopDrag();
+	}
+
+	// A part that turns up to angle degrees about its z axis.
+	protected static Disassemble Knob(string name, GameObject parent, float angle, Vector3 position = new Vector3()) {
+		Disassemble knob = Part(name, parent, Vector3.zero, 0f, position);
+		knob.rotationDirection = Vector3.forward;
+		knob.rotationAngle = angle;
+		knob.rotationMandatory = true;
+		return knob;
 	}
 
 	// The main camera at position, looking along z, with MouseOrbit.
@@ -127,4 +172,5 @@ public class Listener : MonoBehaviour {
 	void OnLinkedDisassemble(DisassembleState state) { Got("OnLinkedDisassemble", state); }
 	void OnLinkedTouch(bool on) { Got("OnLinkedTouch", on); }
 	void OnBreak(float speed) { Got("OnBreak", speed); }
+	void OnElevatorMassCollision(Collision collision) { Got("OnElevatorMassCollision", collision); }
 }

@@ -139,17 +139,11 @@ public class TakingApartTests : Scene {
 		Assert.Same(body.transform, lid.transform.parent);
 	}
 
-	static Vector3 OnCircle(float degrees) {
-		return new Vector3((float)System.Math.Cos(degrees * Mathf.Deg2Rad), Mathf.Sin(degrees * Mathf.Deg2Rad), 0f);
-	}
-
 	[Fact]
 	public void A3_TurnPartOnItsRotationConstraint() {
 		GameObject body = Make("case");
 		Add<Rigidbody>(body);
-		Disassemble knob = Part("knob", body, Vector3.zero, 0f);
-		knob.rotationDirection = Vector3.forward;
-		knob.rotationAngle = 90f;
+		Disassemble knob = Knob("knob", body, 90f);
 		Listener listener = Listen(knob);
 		Frames();
 		knob.GetComponent<TouchAnim>().OnSelected();

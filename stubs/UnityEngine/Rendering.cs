@@ -65,7 +65,8 @@ namespace UnityEngine {
 	public class Font : Object {
 	}
 
-	// A bag of shader properties; HasProperty is true for a property that was set.
+	// A bag of shader properties; HasProperty is true for a property that was set (a texture's
+	// offset or scale sets its texture property).
 	public class Material : Object {
 		Dictionary<string, object> properties = new Dictionary<string, object>();
 
@@ -75,7 +76,7 @@ namespace UnityEngine {
 		}
 
 		public bool HasProperty(string property) {
-			return properties.ContainsKey(property);
+			return properties.ContainsKey(property) || properties.ContainsKey(property + "_Offset") || properties.ContainsKey(property + "_Scale");
 		}
 
 		public Color GetColor(string property) { return Get(property, new Color(0f, 0f, 0f, 0f)); }
