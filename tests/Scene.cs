@@ -76,7 +76,7 @@ public abstract class Scene {
 		return new Vector3((float)System.Math.Cos(degrees * Mathf.Deg2Rad), Mathf.Sin(degrees * Mathf.Deg2Rad), 0f);
 	}
 
-	static void Grab(Disassemble part, Vector3 touch) {
+	protected static void Grab(Disassemble part, Vector3 touch) {
 		part.GetComponent<TouchAnim>().OnSelected();
 		Assert.True(part.StartDrag(touch));
 		part.DoDrag(touch);
@@ -86,8 +86,8 @@ public abstract class Scene {
 	protected static void Slide(Disassemble part, params float[] distances) {
 		Vector3 touch = part.transform.position + new Vector3(0.3f, 0.3f, -1f);
 		Vector3 line = part.transform.TransformDirection(part.constrainDirection.normalized);
-		float start = part.GetDistanceMoved();
 		Grab(part, touch);
+		float start = part.GetDistanceMoved();
 		foreach (float distance in distances) {
 			part.DoDrag(touch + line * (distance - start));
 		}
@@ -138,6 +138,15 @@ public abstract class Scene {
 	protected static void Release() {
 		Input.SetMouseButton(0, false);
 		Frames();
+	}
+
+	// Something the player presses: a box with TouchAnim and a white material.
+	protected static GameObject Pressable(string name, Vector3 position, GameObject parent = null) {
+		GameObject go = Make(name, parent, position);
+		Add<BoxCollider>(go);
+		Add<TouchAnim>(go);
+		Paint(go, Color.white);
+		return go;
 	}
 
 	protected static void Click(Vector3 world) {

@@ -191,7 +191,7 @@ namespace UnityEngine {
 					float t0 = (lo - o) / d, t1 = (hi - o) / d;
 					if (d == 0f) {
 						t0 = o < lo || o > hi ? float.PositiveInfinity : float.NegativeInfinity;
-						t1 = -t0;
+						t1 = float.PositiveInfinity;
 					}
 					near = Math.Max(near, Math.Min(t0, t1));
 					far = Math.Min(far, Math.Max(t0, t1));

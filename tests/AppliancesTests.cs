@@ -1,0 +1,473 @@
+using UnityEngine;
+using Xunit;
+
+public class AppliancesTests : Scene {
+	static GameObject Case(string name = "case") {
+		GameObject body = Make(name);
+		Add<Rigidbody>(body);
+		return body;
+	}
+
+	// A knob already in progress, turned without coming off.
+	static Disassemble Dial(string name, GameObject parent, float angle, params GameObject[] listeners) {
+		Disassemble knob = Knob(name, parent, angle);
+		knob.disassembleState = DisassembleState.InProgress;
+		knob.disassembleOnExceedConstraint = false;
+		knob.listeners = listeners;
+		return knob;
+	}
+
+	static ParticleEmitter Emitter(string name, GameObject parent) {
+		ParticleEmitter emitter = Add<ParticleEmitter>(Make(name, parent));
+		emitter.emit = false;
+		return emitter;
+	}
+
+	static void TakeOff(Disassemble part) {
+		part.OnDisassemble();
+		part.OnDisassemble();
+	}
+
+	[Fact]
+	public void D1_ToasterTimesTheToastAndPopsTheLever() {
+		GameObject body = Case("toaster");
+		Toaster toaster = Add<Toaster>(body);
+		Disassemble lever = Part("lever", body, Vector3.down, 1f, Vector3.up);
+		lever.constrainMandatory = true;
+		ButtonSlideSwitch slide = Add<ButtonSlideSwitch>(Make("slide"));
+		slide.onDistance = 0.8f;
+		slide.offDistance = 0.2f;
+		lever.listeners = new GameObject[] { slide.gameObject, body };
+		Disassemble knob = Dial("knob", body, 300f, body);
+		LinkedScale spring = Add<LinkedScale>(Part("spring", null, Vector3.up, 1f).gameObject);
+		spring.linkedScaleDirection = Vector3.up;
+		toaster.slideSwitch = lever;
+		toaster.slideSpring = spring.GetComponent<Disassemble>();
+		toaster.slideRod = Part("rod", body, Vector3.up, 1f);
+		toaster.buttonLogic = slide.gameObject;
+		toaster.offTimer = 1f;
+		toaster.transitionTime = 0.2f;
+		GameObject slot = Make("slot");
+		Add<BoxCollider>(slot);
+		ToasterBread bread = Add<ToasterBread>(Make("bread"));
+		Material crust = Paint(bread.gameObject, Color.white);
+		Add<BoxCollider>(bread.gameObject);
+		bread.toasterCollider = slot;
+		bread.blendMultiplier = 1f;
+		bread.blackDivisor = 1f;
+		bread.onTint = Color.black;
+		bread.breadSmoke = Add<ParticleLinked>(Make("smoke"));
+		ToasterElement element = Add<ToasterElement>(Make("element"));
+		Material glow = Paint(element.gameObject, Color.white);
+		glow.SetColor("_Emission", Color.black);
+		Light heat = Add<Light>(Make("heat", element.gameObject));
+		element.onTint = Color.red;
+		element.transitionTime = 0.5f;
+		element.lightIntensity = 2f;
+		slide.touchListeners = new GameObject[] { body, bread.gameObject, element.gameObject };
+		Toaster second = Add<Toaster>(Make("second toaster"));
+		second.toaster = toaster;
+		Frames();
+
+		Turn(knob, 150f);
+		Slide(lever, 0.5f, 0.9f);
+		Frames(50);
+		Near(new Vector3(0f, 0.1f, 0f), lever.transform.localPosition);
+		Assert.Equal(1f, crust.GetFloat("_Blend"), 1);
+		Assert.InRange(glow.GetColor("_Emission").r, 0.9f, 1f);
+		Assert.InRange(heat.intensity, 1.8f, 2f);
+		Frames(48);
+		Near(new Vector3(0f, 0.1f, 0f), lever.transform.localPosition);
+		Frames(5);
+		Assert.True(spring.transform.localScale.y > 1.1f);
+		Frames(10);
+		Near(Vector3.up, lever.transform.localPosition);
+		Assert.Equal(Vector3.one, spring.transform.localScale);
+		Assert.True(crust.color.r < 1f);
+		Assert.True(bread.breadSmoke.on);
+
+		Slide(lever, 0.1f, 0.9f);
+		second.OnLinkedTouch(true);
+		Frames(15);
+		Near(Vector3.up, lever.transform.localPosition);
+		Slide(lever, 0.1f, 0.9f);
+		toaster.OnLinkedDisassemble(DisassembleState.InProgress);
+		Frames(15);
+		Near(Vector3.up, lever.transform.localPosition);
+	}
+
+	[Fact]
+	public void D2_BlenderSpinsPastThirtyDegreesAndBlendsTheApple() {
+		GameObject body = Case();
+		Blender jar = Add<Blender>(Make("jar blade"));
+		Blender blade = Add<Blender>(Make("blade"));
+		jar.linkedRotationDirection = blade.linkedRotationDirection = Vector3.up;
+		blade.onSoundClip = Clip("click", 0.1f);
+		blade.motorSoundClip = Clip("motor");
+		blade.jarBlade = jar;
+		blade.knob = Dial("knob", body, 90f, blade.gameObject, jar.gameObject);
+		GameObject jarInside = Make("jar inside");
+		Add<BoxCollider>(jarInside);
+		Apple apple = Add<Apple>(Make("apple"));
+		Paint(apple.gameObject, Color.red);
+		Add<BoxCollider>(apple.gameObject);
+		ParticleEmitter juice = Emitter("juice", apple.gameObject);
+		apple.blenderBlade = jar;
+		apple.targetCollider = jarInside;
+		Frames();
+		AudioSource motor = GameObject.Find("Blender sound").audio;
+
+		Turn(blade.knob, 20f);
+		Assert.False(blade.on);
+		Turn(blade.knob, 40f);
+		Assert.True(blade.on);
+		Assert.Equal(275f, blade.speed);
+		Assert.True(GameObject.Find("Blender Knob sound").audio.isPlaying);
+		Assert.False(motor.isPlaying);
+		Frames(13);
+		Assert.True(motor.isPlaying);
+		Assert.Equal(40f / 480f + 0.4375f, motor.pitch, 4);
+		Assert.Equal(13 * 275f * 0.02f % 360f, blade.transform.eulerAngles.y, 1);
+		Assert.True(juice.emit);
+		Frames(40);
+		Assert.False(apple.renderer.enabled);
+		Frames(200);
+		Assert.False(apple);
+
+		Turn(blade.knob, 10f);
+		Assert.False(blade.on);
+		Frames(13);
+		Assert.False(motor.isPlaying);
+		Frames(300);
+		float stopped = blade.transform.eulerAngles.y;
+		Frames();
+		Assert.Equal(stopped, blade.transform.eulerAngles.y);
+
+		blade.OnLinkedDisassemble(DisassembleState.Disassembled);
+		blade.SendMessage("OnLinkedRotation", 60f);
+		Assert.False(blade.on);
+		Assert.False(jar.canOn);
+		Assert.Equal(new Vector3(0f, 0f, -1f), blade.knob.constrainDirection);
+		Assert.True(blade.knob.constrainMandatory);
+	}
+
+	static EspressoShot Shot(string name, Vector3 position, Disassemble[] filters) {
+		EspressoShot shot = Add<EspressoShot>(Pressable(name, position));
+		shot.portafilterTargets = filters;
+		shot.prereqEspressos = new Disassemble[0];
+		shot.offButtons = new Texture2D(1, 1);
+		shot.onButtons = new Texture2D(1, 1);
+		shot.onSoundClip = Clip("on", 0.1f);
+		shot.pumpSoundClip = Clip("pump");
+		shot.offSoundClip = Clip("off", 0.1f);
+		shot.extractionTime = 2f;
+		shot.otherButtons = new GameObject[0];
+		return shot;
+	}
+
+	static Disassemble[] Filters(params string[] emitterNames) {
+		Disassemble[] filters = new Disassemble[2];
+		for (int i = 0; i < 2; i++) {
+			filters[i] = Part("filter" + i, null, Vector3.up, 1f, new Vector3(0f, -3f - i, 0f));
+			foreach (string emitterName in emitterNames) {
+				Emitter(emitterName, filters[i].gameObject);
+			}
+		}
+		return filters;
+	}
+
+	[Fact]
+	public void D3_EspressoShotRunsAShotIntoTheCup() {
+		MainCamera(new Vector3(0f, 0f, -5f));
+		Disassemble[] filters = Filters("Coffee");
+		EspressoShot single = Shot("single", Vector3.zero, filters), twice = Shot("double", new Vector3(2f, 0f, 0f), filters);
+		single.otherButtons = new GameObject[] { twice.gameObject };
+		ParticleEmitter pour = filters[1].GetComponentsInChildren<ParticleEmitter>()[0];
+		GameObject spout = Make("spout", null, new Vector3(0f, -6f, 0f));
+		Add<BoxCollider>(spout);
+		CoffeeCup cup = Add<CoffeeCup>(Make("cup", null, new Vector3(0f, -6f, 0f)));
+		Add<BoxCollider>(cup.gameObject);
+		cup.singleShotButton = single;
+		cup.doubleShotButton = twice;
+		cup.targetCollider = spout;
+		cup.cupUpAxis = Vector3.up;
+		cup.coffee = Make("coffee", cup.gameObject, cup.transform.position);
+		Paint(cup.coffee, Color.black).color = Color.black;
+		cup.coffee.renderer.enabled = false;
+		cup.coffeeSplash = Emitter("splash", null);
+		Frames();
+
+		Click(single.transform.position);
+		Assert.True(single.isOn);
+		Assert.True(pour.emit);
+		Assert.Same(twice.offButtons, twice.renderer.material.mainTexture);
+		Assert.True(GameObject.Find("Button On sound").audio.isPlaying);
+		Frames(12);
+		AudioSource pump = GameObject.Find("Pump sound").audio;
+		Assert.True(pump.isPlaying);
+		Assert.Same(single.offButtons, single.renderer.material.mainTexture);
+		Frames(27);
+		Assert.Same(single.onButtons, single.renderer.material.mainTexture);
+		Assert.True(cup.coffee.renderer.enabled);
+		Assert.True(cup.coffee.transform.localPosition.z > 0.01f);
+
+		Frames(80);
+		Assert.False(single.isOn);
+		Assert.False(pour.emit);
+		Assert.False(pump.isPlaying);
+		Assert.Same(twice.onButtons, twice.renderer.material.mainTexture);
+
+		cup.transform.rotation = Quaternion.Euler(180f, 0f, 0f);
+		Frames();
+		Assert.False(cup.coffee.renderer.enabled);
+		Assert.Equal(Vector3.zero, cup.coffee.transform.localPosition);
+		Assert.True(GameObject.Find("splash(Clone)").GetComponent<ParticleEmitter>().emit);
+
+		TakeOff(filters[1]);
+		Click(single.transform.position);
+		Assert.True(filters[0].GetComponentsInChildren<ParticleEmitter>()[0].emit);
+	}
+
+	[Fact]
+	public void D3_SteamAndWaterFollowTheirKnobs() {
+		MainCamera(new Vector3(0f, 0f, -5f));
+		Disassemble[] filters = Filters("Steam", "Water");
+		SteamShot steam = Add<SteamShot>(Pressable("steam", Vector3.zero));
+		WaterShot water = Add<WaterShot>(Pressable("water", new Vector3(2f, 0f, 0f)));
+		steam.portafilterTargets = water.portafilterTargets = filters;
+		steam.pumpSoundClip = water.pumpSoundClip = Clip("pump");
+		steam.otherButtons = water.otherButtons = new GameObject[0];
+		Disassemble steamKnob = Dial("steam knob", null, 90f, steam.gameObject);
+		Disassemble waterKnob = Dial("water knob", null, 90f, water.gameObject);
+		ParticleEmitter[] jets = filters[1].GetComponentsInChildren<ParticleEmitter>();
+		Frames();
+
+		Turn(waterKnob, 20f);
+		Click(steam.transform.position);
+		Assert.False(jets[0].emit);
+		Turn(steamKnob, 10f);
+		Assert.True(jets[0].emit);
+		Assert.True(GameObject.Find("Pump sound").audio.isPlaying);
+		Turn(steamKnob, 2f);
+		Assert.False(jets[0].emit);
+
+		Click(water.transform.position);
+		Assert.False(jets[1].emit);
+		Turn(waterKnob, 30f);
+		Assert.True(jets[1].emit);
+		Turn(waterKnob, 3f);
+		Assert.False(jets[1].emit);
+	}
+
+	[Fact]
+	public void D3_PowerOffAndARemovedPrerequisiteLockTheButtons() {
+		Disassemble[] filters = Filters("Coffee");
+		EspressoShot single = Shot("single", Vector3.zero, filters);
+		single.prereqEspressos = new Disassemble[] { Part("tank", null, Vector3.up, 1f) };
+		EspressoPower power = Add<EspressoPower>(Pressable("power", Vector3.one));
+		power.offButtons = new Texture2D(1, 1);
+		Frames();
+
+		power.OnLinkedDisassemble(DisassembleState.InProgress);
+		Assert.Null(power.renderer.material.mainTexture);
+		power.OnLinkedDisassemble(DisassembleState.Disassembled);
+		Assert.Same(power.offButtons, power.renderer.material.mainTexture);
+
+		single.OnLinkedDisassemble(DisassembleState.Disassembled);
+		single.OnTouch();
+		Assert.True(single.isOn);
+		single.OnTouch();
+		TakeOff(single.prereqEspressos[0]);
+		single.OnLinkedDisassemble(DisassembleState.Disassembled);
+		single.OnTouch();
+		Assert.False(single.isOn);
+		Assert.Same(single.offButtons, single.renderer.material.mainTexture);
+	}
+
+	[Fact]
+	public void D4_RicePotCooksAndPopsTheSwitch() {
+		MainCamera(new Vector3(0f, 0f, -5f));
+		ButtonSwitch riceSwitch = Add<ButtonSwitch>(Pressable("switch", Vector3.zero));
+		Disassemble pot = Part("pot", Case(), Vector3.up, 1f, new Vector3(0f, -3f, 0f));
+		RicePot rice = Add<RicePot>(pot.gameObject);
+		rice.riceSwitch = riceSwitch;
+		rice.riceCookTime = 1f;
+		rice.rawRice = Part("raw", null, Vector3.up, 1f, new Vector3(0f, -6f, 0f)).gameObject;
+		rice.cookedRice = Make("cooked");
+		rice.cookedRice.SetActive(false);
+		rice.riceWater = Make("water");
+		rice.riceSteam = Add<ParticleLinked>(Make("steam"));
+		riceSwitch.touchListeners = new GameObject[] { pot.gameObject };
+		Frames();
+
+		Click(riceSwitch.transform.position);
+		Assert.True(riceSwitch.isOn);
+		Assert.True(rice.riceSteam.on);
+		Frames(52);
+		Assert.False(riceSwitch.isOn);
+		Assert.False(rice.riceSteam.on);
+		Assert.False(rice.rawRice);
+		Assert.False(rice.riceWater);
+		Assert.True(rice.cookedRice.activeSelf);
+		Assert.NotNull(rice.cookedRice.GetComponent<TouchAnim>());
+
+		Click(riceSwitch.transform.position);
+		Assert.True(riceSwitch.isOn);
+		Frames(105);
+		Assert.False(riceSwitch.isOn);
+	}
+
+	[Fact]
+	public void D4_RiceCoverOpensOnTheSwitchAndClosingTurnsItBack() {
+		MainCamera(new Vector3(0f, 0f, -5f));
+		ButtonSwitch riceSwitch = Add<ButtonSwitch>(Pressable("switch", Vector3.zero));
+		Disassemble lid = Part("lid", Case(), Vector3.zero, 0f, new Vector3(0f, -3f, 0f));
+		lid.canDisassemble = false;
+		lid.disassembleOnExceedConstraint = false;
+		RiceCover cover = Add<RiceCover>(lid.gameObject);
+		cover.buttonSwitch = riceSwitch;
+		cover.closeThreshold = 10f;
+		cover.onSoundClip = Clip("open");
+		cover.offSoundClip = Clip("close");
+		Disassemble pot = Part("pot", Case(), Vector3.up, 1f, new Vector3(0f, -6f, 0f));
+		Add<RicePot>(pot.gameObject);
+		lid.listeners = new GameObject[] { lid.gameObject, pot.gameObject };
+		riceSwitch.touchListeners = new GameObject[] { lid.gameObject };
+		Frames();
+
+		Click(riceSwitch.transform.position);
+		Assert.False(cover.isClosed);
+		Assert.True(lid.canDisassemble);
+		Assert.Equal(Vector3.right, lid.rotationDirection);
+		Assert.Equal(90f, lid.rotationAngle);
+		Assert.True(GameObject.Find("Button sound").audio.isPlaying);
+
+		Grab(lid, new Vector3(0f, -3f, -1f));
+		lid.DoDrag(new Vector3(0f, -2f, -1f));
+		Assert.Equal(0.5f, pot.constrainDistance, 3);
+		Assert.False(pot.disassembleOnExceedConstraint);
+		lid.DoDrag(new Vector3(0f, -3f, -1f));
+		Assert.True(cover.isClosed);
+		Assert.False(riceSwitch.isOn);
+		Assert.False(lid.canDisassemble);
+	}
+
+	static Sink MakeSink(out Tap tap) {
+		Sink sink = Add<Sink>(Make("sink"));
+		sink.cupUpAxis = Vector3.up;
+		sink.liquid = Make("water");
+		sink.liquid.SetActive(false);
+		Add<WaterBase>(sink.liquid).sharedMaterial = new Material();
+		sink.liquidSplash = Emitter("splash", null);
+		sink.waterRipple = Make("ripple");
+		sink.waterDrain = Make("drain");
+		tap = Add<Tap>(Make("tap"));
+		tap.sink = sink;
+		tap.tapSoundClip = Clip("tap");
+		tap.drainSoundClip = Clip("drain");
+		tap.prereqHose = new Disassemble[] { Part("hose", null, Vector3.up, 1f) };
+		tap.pipeTargets = new Disassemble[] { Part("spout", null, Vector3.up, 1f), Part("pipe", null, Vector3.up, 1f) };
+		foreach (Disassemble pipe in tap.pipeTargets) {
+			Emitter("flow", pipe.gameObject);
+		}
+		sink.sinkListeners = new GameObject[] { tap.gameObject };
+		return sink;
+	}
+
+	[Fact]
+	public void D5_TapFillsTheSinkAndTheStopperDrainsIt() {
+		Tap tap;
+		Sink sink = MakeSink(out tap);
+		Disassemble handle = Dial("handle", null, 90f, tap.gameObject);
+		Disassemble stopper = Part("stopper", Case(), Vector3.up, 1f);
+		stopper.constrainMandatory = true;
+		stopper.listeners = new GameObject[] { tap.gameObject, sink.gameObject };
+		ParticleEmitter spout = tap.pipeTargets[0].GetComponentsInChildren<ParticleEmitter>()[0];
+		ParticleEmitter pipe = tap.pipeTargets[1].GetComponentsInChildren<ParticleEmitter>()[0];
+		Frames();
+
+		Turn(handle, 3f);
+		Assert.False(spout.emit);
+		Turn(handle, 20f);
+		Frames(40);
+		Assert.True(spout.emit);
+		Assert.True(GameObject.Find("Tap sound").audio.isPlaying);
+		Assert.True(sink.liquid.activeSelf);
+		Assert.True(sink.waterRipple.activeSelf);
+		Assert.Equal(40 * 0.0005f, sink.liquid.transform.position.y, 4);
+		Assert.Equal(41 * 0.02f * 0.05f, sink.liquid.GetComponent<WaterBase>().sharedMaterial.GetVector("_DistortParams").y, 4);
+
+		Slide(stopper, 0.05f);
+		Assert.True(pipe.emit);
+		Turn(handle, 0f);
+		Assert.False(spout.emit);
+		Frames(10);
+		Assert.True(sink.waterDrain.activeSelf);
+		Assert.True(sink.liquid.activeSelf);
+		Assert.True(pipe.emit);
+		Frames(15);
+		Assert.False(sink.liquid.activeSelf);
+		Assert.False(pipe.emit);
+		Frames(30);
+		Assert.False(GameObject.Find("Drain sound").audio.isPlaying);
+	}
+
+	[Fact]
+	public void D5_SinkSplashesWhenTippedAndTheHoseOffLocksTheTap() {
+		Tap tap;
+		Sink sink = MakeSink(out tap);
+		Frames();
+		tap.OnLinkedRotation(20f);
+		Frames(10);
+		sink.transform.rotation = Quaternion.Euler(180f, 0f, 0f);
+		Frames();
+		Assert.False(sink.liquid.activeSelf);
+		Assert.True(GameObject.Find("splash(Clone)").GetComponent<ParticleEmitter>().emit);
+
+		TakeOff(tap.prereqHose[0]);
+		tap.OnLinkedDisassemble();
+		tap.OnLinkedRotation(20f);
+		Frames();
+		Assert.False(tap.pipeTargets[0].GetComponentsInChildren<ParticleEmitter>()[0].emit);
+	}
+
+	[Fact]
+	public void D5_CupFillsUprightSpillsTippedAndTellsWhenLow() {
+		Liquid cup = Add<Liquid>(Make("cup"));
+		cup.liquid = Make("tea", cup.gameObject);
+		Paint(cup.liquid, Color.white);
+		GameObject tile = Make("tile", cup.liquid);
+		Add<WaterTile>(tile);
+		Paint(tile, Color.white);
+		tile.renderer.enabled = false;
+		cup.liquidSplash = Emitter("spill", null);
+		cup.volume = 0.2f;
+		cup.minVolume = 0.1f;
+		cup.maxVolume = 0.3f;
+		cup.fillRate = 0.01f;
+		Listener listener = Add<Listener>(Make("listener"));
+		cup.liquidListeners = new GameObject[] { listener.gameObject };
+		Frames();
+
+		cup.OnLinkedTouch(true);
+		Frames(5);
+		Assert.Equal(0.25f, cup.volume, 4);
+		Assert.Equal(0.05f, cup.liquid.transform.localPosition.y, 4);
+		Assert.True(tile.renderer.enabled);
+		Frames(10);
+		Assert.InRange(cup.volume, 0.3f, 0.311f);
+
+		cup.transform.rotation = Quaternion.Euler(180f, 0f, 0f);
+		Frames();
+		Assert.Equal(0f, cup.volume);
+		Assert.False(cup.liquid.renderer.enabled);
+		Assert.False(tile.renderer.enabled);
+		Assert.True(GameObject.Find("spill(Clone)").GetComponent<ParticleEmitter>().emit);
+
+		cup.transform.rotation = Quaternion.identity;
+		cup.volume = 0.115f;
+		cup.fillRate = -0.01f;
+		Frames(3);
+		Assert.Equal(new[] { DisassembleState.Disassembled }, listener.Of<DisassembleState>("OnLinkedDisassemble"));
+	}
+}
