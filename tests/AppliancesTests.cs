@@ -470,4 +470,379 @@ public class AppliancesTests : Scene {
 		Frames(3);
 		Assert.Equal(new[] { DisassembleState.Disassembled }, listener.Of<DisassembleState>("OnLinkedDisassemble"));
 	}
+
+	[Fact]
+	public void D6_ShowerButtonRunsTheAttachedHead() {
+		MainCamera(new Vector3(0f, 0f, -5f));
+		ShowerButton shower = Add<ShowerButton>(Pressable("shower", Vector3.zero));
+		shower.pumpSoundClip = Clip("pump");
+		shower.prereqShowers = new Disassemble[] { Part("pipe", null, Vector3.up, 1f, new Vector3(0f, -3f, 0f)) };
+		shower.showerTargets = new Disassemble[4];
+		for (int i = 0; i < 4; i++) {
+			shower.showerTargets[i] = Part("head" + i, null, Vector3.up, 1f, new Vector3(0f, -5f - i, 0f));
+			Emitter("spray", shower.showerTargets[i].gameObject);
+			Add<ParticleSystem>(shower.showerTargets[i].gameObject);
+			if (i % 2 == 1) {
+				Add<FixedJoint>(shower.showerTargets[i].gameObject);
+			}
+		}
+		Frames();
+
+		Click(shower.transform.position);
+		Assert.True(shower.isOn);
+		Assert.True(shower.showerTargets[3].GetComponentsInChildren<ParticleEmitter>()[0].emit);
+		Assert.True(shower.showerTargets[3].particleSystem.isPlaying);
+		Assert.False(shower.showerTargets[0].particleSystem.isPlaying);
+		Frames(12);
+		Assert.True(GameObject.Find("Shower sound").audio.isPlaying);
+
+		Object.DestroyImmediate(shower.showerTargets[1].GetComponent<FixedJoint>());
+		shower.SendMessage("OnJointBreak", 500f);
+		Frames();
+		Assert.True(shower.showerTargets[0].particleSystem.isPlaying);
+		Assert.False(shower.showerTargets[3].particleSystem.isPlaying);
+
+		TakeOff(shower.prereqShowers[0]);
+		shower.SendMessage("OnLinkedDisassemble", DisassembleState.Disassembled);
+		Click(shower.transform.position);
+		Assert.False(shower.isOn);
+		Assert.False(shower.showerTargets[0].particleSystem.isPlaying);
+	}
+
+	[Fact]
+	public void D7_SafeKeypadCodeUnlocksTheHandleAndThePanel() {
+		MainCamera(new Vector3(0f, 0f, -5f));
+		Disassemble panel = Part("panel", Case(), Vector3.up, 1f, Vector3.forward);
+		Disassemble handle = Part("handle", null, Vector3.up, 1f, new Vector3(5f, 0f, 0f));
+		panel.canDisassemble = handle.canDisassemble = false;
+		int[] digits = { 1, 3, 7, 9 };
+		SafeKeypad[] keys = new SafeKeypad[4];
+		for (int i = 0; i < 4; i++) {
+			keys[i] = Add<SafeKeypad>(Pressable("key" + digits[i], new Vector3(i - 1.5f, 0f, 0f), panel.gameObject));
+			Add<Disassemble>(keys[i].gameObject).canDisassemble = false;
+			keys[i].myNumber = digits[i];
+			keys[i].safeDoorHandle = handle;
+			keys[i].beepSoundClip = Clip("beep", 0.1f);
+			keys[i].unlockSoundClip = Clip("unlock");
+		}
+		Frames();
+
+		foreach (int key in new[] { 3, 2, 1, 1 }) {
+			Click(keys[key].transform.position);
+		}
+		Assert.False(handle.canDisassemble);
+		Assert.True(GameObject.Find("Beep sound").audio.isPlaying);
+		Click(keys[0].transform.position);
+		Assert.True(handle.canDisassemble);
+		Assert.False(handle.disassembleOnExceedConstraint);
+		Assert.True(panel.canDisassemble);
+		Assert.True(keys[2].GetComponent<Disassemble>().canDisassemble);
+		Assert.Null(GameObject.Find("Unlock sound"));
+		Frames(25);
+		Assert.True(GameObject.Find("Unlock sound").audio.isPlaying);
+	}
+
+	[Fact]
+	public void D7_SafeDoorOpensTheBackAndSoundsAtItsThreshold() {
+		Disassemble door = Knob("door", Case(), 120f);
+		SafeDoorClose latch = Add<SafeDoorClose>(door.gameObject);
+		latch.doorCloseSound = Clip("close", 0.1f);
+		latch.doorOpenSound = Clip("creak", 0.1f);
+		SafeDoor hinge = Add<SafeDoor>(Make("hinge"));
+		hinge.door = Part("door leaf", null, Vector3.up, 1f);
+		hinge.backPanel = Part("back", null, Vector3.up, 1f);
+		hinge.door.canDisassemble = hinge.backPanel.canDisassemble = false;
+		hinge.doorOpenSound = Clip("open", 0.1f);
+		door.listeners = new GameObject[] { door.gameObject, hinge.gameObject };
+		Frames();
+
+		Turn(door, 45f, 0f);
+		Assert.True(latch.closed);
+		Assert.Same(latch.doorCloseSound, GameObject.Find("Door close sound").audio.clip);
+		Turn(door, 60f, 95f);
+		Assert.False(latch.closed);
+		Assert.True(hinge.played);
+		Assert.True(hinge.door.canDisassemble);
+		Assert.True(hinge.backPanel.canDisassemble);
+	}
+
+	[Fact]
+	public void D8_PhoneKeypadShowsTheLastDigits() {
+		MainCamera(new Vector3(0f, 0f, -5f));
+		TextMesh screen = Add<TextMesh>(Make("screen"));
+		PhoneKeypad[] keys = new PhoneKeypad[3];
+		for (int i = 0; i < 3; i++) {
+			keys[i] = Add<PhoneKeypad>(Pressable("key" + (i + 1), new Vector3(i - 1f, 0f, 0f)));
+			keys[i].myNumber = (i + 1).ToString();
+			keys[i].screenText = screen;
+			keys[i].digitLimit = 2;
+			keys[i].beepSoundClip = Clip("beep");
+		}
+		Listener listener = Add<Listener>(Make("listener"));
+		keys[0].listeners = new GameObject[] { listener.gameObject };
+		keys[0].clearScreenOnDisassemble = true;
+		Frames();
+
+		foreach (PhoneKeypad key in keys) {
+			Click(key.transform.position);
+		}
+		Assert.Equal("23", screen.text);
+		Assert.True(GameObject.Find("Beep sound").audio.isPlaying);
+
+		keys[0].OnLinkedDisassemble(DisassembleState.InProgress);
+		Assert.Equal("", screen.text);
+		Assert.Equal(new[] { DisassembleState.InProgress }, listener.Of<DisassembleState>("OnLinkedDisassemble"));
+		Click(keys[0].transform.position);
+		Assert.Equal("", screen.text);
+	}
+
+	static ElevatorDoor Door() {
+		ElevatorDoor door = Add<ElevatorDoor>(Make("door"));
+		Add<AudioSource>(door.gameObject);
+		door.mainGear = Make("gear", null, new Vector3(0f, 10f, 0f));
+		door.gearRotationAxis = Vector3.forward;
+		door.pushRod1 = Make("rod1", null, new Vector3(-1f, 9f, 0f));
+		door.pushRod2 = Make("rod2", null, new Vector3(1f, 9f, 0f));
+		door.pushRod1Nut = Make("nut1", door.mainGear, new Vector3(-0.5f, 10f, 0f));
+		door.pushRod2Nut = Make("nut2", door.mainGear, new Vector3(0.5f, 10f, 0f));
+		door.doorOpenButton = Add<ButtonSwitch>(Make("open"));
+		door.doorCloseButton = Add<ButtonSwitch>(Make("close"));
+		door.doorSound = Clip("door");
+		return door;
+	}
+
+	static Elevator Lift() {
+		MainCamera(new Vector3(0f, 0f, -8f));
+		Elevator lift = Add<Elevator>(Make("shaft"));
+		Add<AudioSource>(lift.gameObject);
+		lift.motorRunningSound = Clip("motor", 100f);
+		lift.elevator = Make("car");
+		lift.elevatorPosition = Make("car floor", lift.elevator);
+		lift.counterweight = Make("counterweight", null, new Vector3(3f, 6f, 0f));
+		lift.ropeStarts = new GameObject[] { Make("rope start") };
+		lift.ropeEnds = new GameObject[] { Make("rope end", null, new Vector3(3f, 6f, 0f)) };
+		lift.ropes = new QuickRope2[] { Add<QuickRope2>(Make("rope")) };
+		for (int i = 0; i < 3; i++) {
+			lift.floorPositions[i] = Make("floor" + i, null, new Vector3(0f, 3f * i, 0f));
+			lift.liftButtons[i] = Add<ButtonSwitch>(Pressable("call" + i, new Vector3(2f * i - 2f, -2f, 0f)));
+		}
+		lift.manualOverrideButtons = new ButtonSwitch[] { Add<ButtonSwitch>(Make("up")), Add<ButtonSwitch>(Make("down")) };
+		lift.floorDisplays = new TextMesh[] { Add<TextMesh>(Make("floor display")) };
+		lift.directionDisplays = new TextMesh[] { Add<TextMesh>(Make("direction display")) };
+		lift.elevatorShackles = new GameObject[] { Part("shackle", lift.elevator, Vector3.up, 1f, new Vector3(0f, 2f, 3f)).gameObject };
+		lift.counterweightShackles = new GameObject[] { Part("weight shackle", lift.counterweight, Vector3.up, 1f, new Vector3(3f, 7f, 3f)).gameObject };
+		lift.sheave = Part("sheave", null, Vector3.up, 1f, new Vector3(0f, 9f, 3f)).gameObject;
+		lift.elevatorMass = Make("car mass", lift.elevator);
+		lift.counterweightMass = Make("weight mass", lift.counterweight, lift.counterweight.transform.position);
+		Add<PrepRigidbody>(lift.elevatorMass);
+		Add<PrepRigidbody>(lift.counterweightMass);
+		lift.elevatorDoor = Door();
+		return lift;
+	}
+
+	[Fact]
+	public void D9_ElevatorComesToTheCalledFloorAndOpens() {
+		Elevator lift = Lift();
+		Frames();
+		Assert.Equal("1", lift.floorDisplays[0].text);
+
+		Click(lift.liftButtons[1].transform.position);
+		Assert.Equal(ElevatorState.MovingUp, lift.elevatorState);
+		Assert.Equal(">", lift.directionDisplays[0].text);
+		Assert.True(lift.audio.isPlaying);
+		Frames(50);
+		Assert.InRange(lift.elevator.transform.position.y, 0.3f, 2.5f);
+		Near(new Vector3(3f, 6f - lift.elevator.transform.position.y, 0f), lift.counterweight.transform.position);
+		Near(lift.elevator.transform.position, lift.ropeStarts[0].transform.position);
+		Frames(400);
+		Assert.Equal(ElevatorState.Stopped, lift.elevatorState);
+		Assert.Equal(3f, lift.elevator.transform.position.y, 2);
+		Assert.Equal(1, lift.GetLandedFloor());
+		Assert.False(lift.liftButtons[1].isOn);
+		Assert.Equal("2", lift.floorDisplays[0].text);
+		Assert.Equal("", lift.directionDisplays[0].text);
+		Assert.NotEqual(ElevatorDoorState.Closed, lift.elevatorDoor.doorState);
+	}
+
+	[Fact]
+	public void D9_ElevatorMovesByHandAndFallsWhenTheShacklesAreOff() {
+		Elevator lift = Lift();
+		Frames();
+		Input.SetKey(KeyCode.UpArrow, true);
+		Frames(51);
+		Input.SetKey(KeyCode.UpArrow, false);
+		Frames();
+		Assert.Equal(ElevatorState.Stopped, lift.elevatorState);
+		Assert.Equal(1f, lift.elevator.transform.position.y, 1);
+
+		TakeOff(lift.elevatorShackles[0].GetComponent<Disassemble>());
+		Frames();
+		Assert.Null(lift.elevatorMass.transform.parent);
+		Assert.NotNull(lift.elevatorMass.rigidbody);
+		float carY = lift.elevator.transform.position.y;
+		lift.elevatorMass.transform.position += Vector3.down;
+		Frames();
+		Assert.Equal(carY - 1f, lift.elevator.transform.position.y, 4);
+
+		Disassemble panel = Part("panel", lift.elevator, Vector3.up, 1f);
+		panel.collisionThreshold = 5f;
+		lift.SendMessage("OnElevatorMassCollision", new Collision());
+		Frames();
+		Assert.Equal(DisassembleState.Disassembled, panel.disassembleState);
+		Assert.Null(lift.elevatorMass);
+	}
+
+	[Fact]
+	public void D9_ElevatorDoorOpensTimesOutAndReopensOnAHit() {
+		ElevatorDoor door = Door();
+		door.openAngle = 90f;
+		door.doorOpeningDuration = 1f;
+		door.doorTimeout = 1f;
+		Listener listener = Add<Listener>(Make("listener"));
+		door.elevatorDoorListeners = new GameObject[] { listener.gameObject };
+		Frames();
+
+		door.OpenDoor();
+		Assert.Equal(ElevatorDoorState.Opening, door.doorState);
+		Assert.True(door.audio.isPlaying);
+		Frames(25);
+		Assert.Equal(45f, door.mainGear.transform.localEulerAngles.z, 0);
+		Frames(26);
+		Assert.Equal(ElevatorDoorState.Open, door.doorState);
+		Assert.Equal(90f, listener.Of<float>("OnLinkedRotation")[listener.Of<float>("OnLinkedRotation").Count - 1], 2);
+		Assert.True(listener.Of<float>("OnLinkedMovement")[0] > 0f);
+		Frames(52);
+		Assert.Equal(ElevatorDoorState.Closing, door.doorState);
+
+		door.doorCloseButton.isOn = true;
+		door.SendMessage("OnCollisionEnter", new Collision());
+		Assert.Equal(ElevatorDoorState.Opening, door.doorState);
+		Assert.False(door.doorCloseButton.isOn);
+		door.CloseDoor();
+		Frames(100);
+		Assert.Equal(ElevatorDoorState.Closed, door.doorState);
+	}
+
+	static void ClickGUI(string text) {
+		Rect button = GUI.lastFrame.Find(d => d.kind == "Button" && d.text == text).rect;
+		Input.mousePosition = new Vector3(button.center.x, Screen.height - button.center.y, 0f);
+		Input.SetMouseButton(0, true);
+		Frames();
+		Release();
+	}
+
+	[Fact]
+	public void D9_DraledorMenuDrivesTheElevatorAndTheCamera() {
+		Elevator lift = Lift();
+		DraledorGUI menu = Add<DraledorGUI>(Make("menu"));
+		menu.guiSkin = new GUISkin();
+		menu.icons = new string[] { "close", "open" };
+		menu.elevator = lift;
+		menu.orbit = Camera.main.GetComponent<MouseOrbit>();
+		menu.button1 = lift.liftButtons[0];
+		menu.button2 = lift.liftButtons[1];
+		menu.button3 = lift.liftButtons[2];
+		menu.buttonOpen = lift.elevatorDoor.doorOpenButton;
+		menu.buttonClose = lift.elevatorDoor.doorCloseButton;
+		menu.buttonUp = lift.manualOverrideButtons[0];
+		menu.buttonDown = lift.manualOverrideButtons[1];
+		menu.buttonAlarm = Add<ButtonSwitch>(Make("alarm"));
+		for (int i = 0; i < 4; i++) {
+			menu.camFloors[i] = Add<CameraAdvancedMover>(Make("view" + i, null, new Vector3(0f, 3f * i, -3f)));
+			Add<BoxCollider>(menu.camFloors[i].gameObject);
+			menu.camFloors[i].mouseOrbit = menu.orbit;
+			menu.camFloors[i].gameObject.SetActive(false);
+		}
+		Frames(2);
+		Assert.True(menu.camFloors[0].gameObject.activeSelf);
+		Assert.False(GUI.lastFrame.Exists(d => d.text == "3"));
+
+		ClickGUI(null);
+		Frames(8);
+		ClickGUI("Alarm");
+		Assert.True(menu.buttonAlarm.isOn);
+		Assert.Null(menu.orbit.target);
+		ClickGUI("In");
+		Near(menu.camFloors[3].transform.position, Camera.main.transform.position);
+		Near(new Vector3(0f, 9f, 5f), menu.orbit.GetCameraTarget().position);
+		ClickGUI("Out");
+		Assert.Same(menu.camFloors[0], menu.camFloors[3].nextMove);
+		ClickGUI("3");
+		Assert.True(lift.liftButtons[2].isOn);
+		Frames();
+		Assert.Equal(ElevatorState.MovingUp, lift.elevatorState);
+
+		Input.SetKey(KeyCode.Escape, true);
+		Frames();
+		Input.SetKey(KeyCode.Escape, false);
+		Frames();
+		Assert.True(Application.quitRequested);
+	}
+
+	[Fact]
+	public void D10_TitanicTiltsBreaksAndSinks() {
+		Titanic ship = Add<Titanic>(Make("ship"));
+		ship.rotationSinkRate = new Vector3(10f, 0f, 0f);
+		ship.inverseRotationSinkRate = new Vector3(-5f, 0f, 0f);
+		ship.limitBeforeSink = new Vector3(20f, 0f, 0f);
+		ship.limitBeforeFloat = new Vector3(100f, 0f, 0f);
+		ship.translationSinkRate = new Vector3(0f, -1f, 0f);
+		ship.translationSinkLimit = new Vector3(0f, -2f, 0f);
+		ship.breakSounds = new AudioClip[] { Clip("crack") };
+		ship.breakEmitters = new ParticleEmitter[] { Emitter("smoke", null) };
+		Disassemble funnel = Part("funnel", Case(), Vector3.up, 1f);
+		ship.breakDisassembles = new GameObject[] { funnel.gameObject };
+		ship.collideSound = Clip("crash");
+		Listener stern = Add<Listener>(Make("stern"));
+		ship.titanicStern = stern.gameObject;
+		Frames();
+
+		ship.OnLinkedDisassemble(DisassembleState.InProgress);
+		Frames(10);
+		Assert.Equal(0, ship.sinkingStage);
+		ship.OnLinkedDisassemble(DisassembleState.Disassembled);
+		Frames(50);
+		Assert.Equal(10f, ship.transform.localEulerAngles.x, 1);
+		Assert.Equal(0f, ship.transform.position.y);
+		Frames(55);
+		Assert.Equal(2, ship.sinkingStage);
+		Assert.True(ship.breakEmitters[0].emit);
+		Assert.Equal(DisassembleState.Disassembled, funnel.disassembleState);
+		Assert.True(GameObject.Find("Break sound").audio.isPlaying);
+		Frames(100);
+		Assert.Equal(3, ship.sinkingStage);
+		Assert.True(GameObject.Find("Collide sound").audio.isPlaying);
+		Assert.Equal(new[] { DisassembleState.InProgress, DisassembleState.Disassembled }, stern.Of<DisassembleState>("OnLinkedDisassemble"));
+	}
+
+	[Fact]
+	public void D11_UnderwaterFogAndFlickeringCaustics() {
+		RenderSettings.fogColor = Color.white;
+		WaterFog fog = Add<WaterFog>(Make("camera", null, Vector3.up));
+		fog.fogColor = new Color(0f, 0.2f, 0.4f);
+		fog.fogDensity = 0.3f;
+		fog.fogMode = FogMode.Exponential;
+		Projector projector = Add<Projector>(Make("caustics"));
+		projector.material = new Material();
+		CausticsAnimator caustics = Add<CausticsAnimator>(projector.gameObject);
+		caustics.scaleSpeed = new Vector2(0.1f, 0.3f);
+		caustics.minXScale = caustics.minYScale = 1f;
+		caustics.maxXScale = caustics.maxYScale = 2f;
+		Frames();
+		Assert.False(RenderSettings.fog);
+		Assert.Equal(new Vector2(2f, 2f), projector.material.mainTextureScale);
+
+		fog.transform.position = Vector3.down;
+		Frames(6);
+		Assert.True(RenderSettings.fog);
+		Assert.Equal(fog.fogColor, RenderSettings.fogColor);
+		Assert.Equal(0.3f, RenderSettings.fogDensity);
+		Assert.Equal(FogMode.Exponential, RenderSettings.fogMode);
+		Assert.Equal(new Vector2(1f, 2f), projector.material.mainTextureScale);
+		fog.transform.position = Vector3.up;
+		Frames(11);
+		Assert.False(RenderSettings.fog);
+		Assert.Equal(Color.white, RenderSettings.fogColor);
+		Assert.Equal(new Vector2(1f, 1f), projector.material.mainTextureScale);
+	}
 }
