@@ -108,8 +108,11 @@ public class TakingApartTests : Scene {
 		Frames();
 		lid.GetComponent<TouchAnim>().OnSelected();
 
+		PrepRigidbody prep = lid.GetComponent<PrepRigidbody>();
+		prep.freezePosition[0] = prep.freezePosition[2] = true;
 		Vector3 touch = new Vector3(0f, 0f, -1f);
 		Assert.True(lid.StartDrag(touch));
+		Assert.Equal(RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation, lid.rigidbody.constraints);
 		lid.DoDrag(touch);
 		lid.DoDrag(touch + Vector3.up);
 		lid.StopDrag();

@@ -4,7 +4,7 @@ using System;
 
 namespace UnityEngine {
 	public enum LogType {
-		Error, Assert, Warning, Log, Exception
+		Error, Log
 	}
 
 	public static class Debug {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
 	public enum KeyCode {
-		None = 0, Escape = 27, Alpha1 = 49, Alpha2 = 50, Alpha3 = 51, Alpha4 = 52, UpArrow = 273, DownArrow = 274
+		Escape = 27, Alpha1 = 49, Alpha2 = 50, Alpha3 = 51, Alpha4 = 52, UpArrow = 273, DownArrow = 274
 	}
 
 	public enum TouchPhase {
@@ -16,15 +16,14 @@ namespace UnityEngine {
 	}
 
 	public enum ScreenOrientation {
-		Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation
+		Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight
 	}
 
 	public enum RuntimePlatform {
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13
+		WindowsPlayer = 2, IPhonePlayer = 8, Android = 11
 	}
 
 	public struct Touch {
-		public int fingerId;
 		public Vector2 position;
 		public Vector2 deltaPosition;
 		public float deltaTime;

@@ -154,7 +154,6 @@ namespace UnityEngine {
 		public float distance;
 
 		public Rigidbody rigidbody { get { return collider ? collider.attachedRigidbody : null; } }
-		public Transform transform { get { return collider ? collider.transform : null; } }
 	}
 
 	public static class Physics {
