@@ -2,12 +2,6 @@ using UnityEngine;
 using Xunit;
 
 public class AppliancesTests : Scene {
-	static GameObject Case(string name = "case") {
-		GameObject body = Make(name);
-		Add<Rigidbody>(body);
-		return body;
-	}
-
 	// A knob already in progress, turned without coming off.
 	static Disassemble Dial(string name, GameObject parent, float angle, params GameObject[] listeners) {
 		Disassemble knob = Knob(name, parent, angle);
@@ -445,8 +439,7 @@ public class AppliancesTests : Scene {
 		cup.minVolume = 0.1f;
 		cup.maxVolume = 0.3f;
 		cup.fillRate = 0.01f;
-		Listener listener = Add<Listener>(Make("listener"));
-		cup.liquidListeners = new GameObject[] { listener.gameObject };
+		Listener listener = Listening(out cup.liquidListeners);
 		Frames();
 
 		cup.OnLinkedTouch(true);
@@ -578,8 +571,7 @@ public class AppliancesTests : Scene {
 			keys[i].digitLimit = 2;
 			keys[i].beepSoundClip = Clip("beep");
 		}
-		Listener listener = Add<Listener>(Make("listener"));
-		keys[0].listeners = new GameObject[] { listener.gameObject };
+		Listener listener = Listening(out keys[0].listeners);
 		keys[0].clearScreenOnDisassemble = true;
 		Frames();
 
@@ -698,8 +690,7 @@ public class AppliancesTests : Scene {
 		door.openAngle = 90f;
 		door.doorOpeningDuration = 1f;
 		door.doorTimeout = 1f;
-		Listener listener = Add<Listener>(Make("listener"));
-		door.elevatorDoorListeners = new GameObject[] { listener.gameObject };
+		Listener listener = Listening(out door.elevatorDoorListeners);
 		Frames();
 
 		door.OpenDoor();

@@ -9,12 +9,6 @@ public class LinkedTests : Scene {
 		return linked;
 	}
 
-	static GameObject Case() {
-		GameObject body = Make("case");
-		Add<Rigidbody>(body);
-		return body;
-	}
-
 	[Fact]
 	public void B1_LinkedMovementFollowsTheDragPastItsThreshold() {
 		Disassemble drawer = Part("drawer", Case(), Vector3.forward, 1f);
@@ -167,8 +161,7 @@ public class LinkedTests : Scene {
 		LinkedMover mover = Add<LinkedMover>(Make("mover"));
 		button.touchListeners = new GameObject[] { mover.gameObject };
 		mover.duration = 0.1f;
-		Listener listener = Add<Listener>(Make("listener"));
-		mover.listeners = new GameObject[] { listener.gameObject };
+		Listener listener = Listening(out mover.listeners);
 		Frames();
 
 		button.SendMessage("OnTouch");
@@ -211,8 +204,7 @@ public class LinkedTests : Scene {
 	[Fact]
 	public void B9_MessageFilterPassesOnlyAllowedMessagesRenamed() {
 		MessageFilter filter = Add<MessageFilter>(Make("filter"));
-		Listener listener = Add<Listener>(Make("listener"));
-		filter.listeners = new GameObject[] { listener.gameObject };
+		Listener listener = Listening(out filter.listeners);
 		filter.allowMessages = new string[] { "OnLinkedDisassemble", "OnCollisionEnter" };
 		filter.translateMessages = new string[] { "OnLinkedDisassemble", "OnElevatorMassCollision" };
 		Frames();

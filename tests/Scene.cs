@@ -38,12 +38,21 @@ public abstract class Scene {
 		return AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
 	}
 
-	protected static Listener Listen(params Disassemble[] parts) {
+	// A case with a rigidbody, for parts to come off.
+	protected static GameObject Case(string name = "case") {
+		GameObject body = Make(name);
+		Add<Rigidbody>(body);
+		return body;
+	}
+
+	protected static Listener Listening(out GameObject[] listeners) {
 		Listener listener = Add<Listener>(Make("listener"));
-		foreach (Disassemble part in parts) {
-			part.listeners = new GameObject[] { listener.gameObject };
-		}
+		listeners = new GameObject[] { listener.gameObject };
 		return listener;
+	}
+
+	protected static Listener Listen(Disassemble part) {
+		return Listening(out part.listeners);
 	}
 
 	// A hit on the collider of this part, as the physics engine reports it.

@@ -2,12 +2,6 @@ using UnityEngine;
 using Xunit;
 
 public class SwitchesTests : Scene {
-	static Listener Listening(out GameObject[] listeners) {
-		Listener listener = Add<Listener>(Make("listener"));
-		listeners = new GameObject[] { listener.gameObject };
-		return listener;
-	}
-
 	static ButtonSwitch Button(string name) {
 		ButtonSwitch button = Add<ButtonSwitch>(Make(name));
 		button.onTranslate = new Vector3(0f, -0.1f, 0f);
@@ -90,8 +84,7 @@ public class SwitchesTests : Scene {
 
 	[Fact]
 	public void C3_ButtonSlideSwitchTurnsOnPastItsDistance() {
-		GameObject body = Make("case");
-		Add<Rigidbody>(body);
+		GameObject body = Case();
 		Disassemble slider = Part("slider", body, Vector3.up, 1f);
 		slider.constrainMandatory = true;
 		ButtonSlideSwitch slide = Add<ButtonSlideSwitch>(Make("switch"));
@@ -236,8 +229,7 @@ public class SwitchesTests : Scene {
 
 	[Fact]
 	public void C7_BrakeSetsTheWheelsDragByItsAngle() {
-		GameObject body = Make("case");
-		Add<Rigidbody>(body);
+		GameObject body = Case();
 		Disassemble lever = Knob("lever", body, 90f);
 		Brake brake = Add<Brake>(Make("brake"));
 		lever.listeners = new GameObject[] { brake.gameObject };

@@ -5,8 +5,7 @@ public class TakingApartTests : Scene {
 	[Fact]
 	public void A1_PressSelectsAndTouchesParts() {
 		MainCamera(new Vector3(0f, 0f, -5f));
-		GameObject body = Make("case");
-		Add<Rigidbody>(body);
+		GameObject body = Case();
 		Disassemble left = Part("left", body, Vector3.up, 0.5f, new Vector3(-1f, 0f, 0f));
 		left.constrainMandatory = true;
 		GameObject glow = Make("glow", left.gameObject, left.transform.position);
@@ -42,8 +41,7 @@ public class TakingApartTests : Scene {
 	[Fact]
 	public void A2_PressAndMoveDragsThePartOff() {
 		MainCamera(new Vector3(0f, 0f, -5f));
-		GameObject body = Make("case");
-		Add<Rigidbody>(body);
+		GameObject body = Case();
 		Disassemble lid = Part("lid", body, Vector3.up, 0.5f);
 		Frames();
 
@@ -101,8 +99,7 @@ public class TakingApartTests : Scene {
 
 	[Fact]
 	public void A2_DragPartOffAlongItsLine() {
-		GameObject body = Make("case");
-		Add<Rigidbody>(body);
+		GameObject body = Case();
 		Disassemble lid = Part("lid", body, Vector3.up, 0.5f);
 		Listener listener = Listen(lid);
 		Frames();
@@ -126,8 +123,7 @@ public class TakingApartTests : Scene {
 
 	[Fact]
 	public void A2_PrerequisiteStillOnRefusesTheDrag() {
-		GameObject body = Make("case");
-		Add<Rigidbody>(body);
+		GameObject body = Case();
 		Disassemble screw = Part("screw", body, Vector3.up, 0.1f);
 		Disassemble lid = Part("lid", body, Vector3.up, 0.5f);
 		lid.prerequisites = new GameObject[] { screw.gameObject };
@@ -144,8 +140,7 @@ public class TakingApartTests : Scene {
 
 	[Fact]
 	public void A3_TurnPartOnItsRotationConstraint() {
-		GameObject body = Make("case");
-		Add<Rigidbody>(body);
+		GameObject body = Case();
 		Disassemble knob = Knob("knob", body, 90f);
 		Listener listener = Listen(knob);
 		Frames();
@@ -346,13 +341,11 @@ public class TakingApartTests : Scene {
 
 	[Fact]
 	public void A7_HardHitBreaksAndReleasesThePlainChildren() {
-		GameObject vase = Make("vase");
-		Add<Rigidbody>(vase);
+		GameObject vase = Case("vase");
 		Breakable breakable = Add<Breakable>(vase);
 		breakable.breakSound = Clip("crash");
 		breakable.selfDestruct = true;
-		Listener listener = Add<Listener>(Make("listener"));
-		breakable.breakListeners = new GameObject[] { listener.gameObject };
+		Listener listener = Listening(out breakable.breakListeners);
 		GameObject shard = Make("shard", vase);
 		Add<PrepRigidbody>(shard);
 		Paint(shard, Color.white);
@@ -380,10 +373,9 @@ public class TakingApartTests : Scene {
 
 	[Fact]
 	public void A7_ExplosionBreaksWithoutTellingListenersAndExplodesTheChildren() {
-		GameObject vase = Make("vase");
-		Add<Rigidbody>(vase);
-		Listener listener = Add<Listener>(Make("listener"));
-		Add<Breakable>(vase).breakListeners = new GameObject[] { listener.gameObject };
+		GameObject vase = Case("vase");
+		Breakable breakable = Add<Breakable>(vase);
+		Listener listener = Listening(out breakable.breakListeners);
 		GameObject shard = Make("shard", vase, new Vector3(0f, 0.5f, 0f));
 		Add<PrepRigidbody>(shard);
 		Add<BoxCollider>(shard);
@@ -436,8 +428,7 @@ public class TakingApartTests : Scene {
 
 	[Fact]
 	public void A8_HardHitKnocksPartOffAndWakesItLater() {
-		GameObject body = Make("case");
-		Add<Rigidbody>(body);
+		GameObject body = Case();
 		Disassemble lid = Part("lid", body, Vector3.up, 0.5f);
 		lid.collisionThreshold = 2f;
 		Frames();
