@@ -18,24 +18,23 @@ namespace UnityEngine {
 		internal static List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
 		static float fixedTimeLeft;
 
-		// Active, enabled scripts not passed to Destroy.
-		static List<MonoBehaviour> Live(bool startedOnly) {
-			List<MonoBehaviour> live = new List<MonoBehaviour>();
+		// Every script of every object, as the frame phase begins.
+		static List<MonoBehaviour> Scripts() {
+			List<MonoBehaviour> scripts = new List<MonoBehaviour>();
 			foreach (GameObject go in objects.ToArray()) {
-				if (go.activeInHierarchy && !go.Dying()) {
-					foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>()) {
-						if (mb.enabled && !mb.dying && (mb.started || !startedOnly)) {
-							live.Add(mb);
-						}
-					}
-				}
+				scripts.AddRange(go.GetComponents<MonoBehaviour>());
 			}
-			return live;
+			return scripts;
+		}
+
+		// Active and enabled, and not passed to Destroy (checked again as the phase goes on).
+		static bool Live(MonoBehaviour mb) {
+			return mb && mb.enabled && !mb.dying && mb.gameObject.activeInHierarchy && !mb.gameObject.Dying();
 		}
 
 		static void CallAll(string message) {
-			foreach (MonoBehaviour mb in Live(true)) {
-				if (mb && mb.enabled && !mb.dying && !mb.gameObject.Dying()) {
+			foreach (MonoBehaviour mb in Scripts()) {
+				if (mb.started && Live(mb)) {
 					mb.Call(message);
 				}
 			}
@@ -59,8 +58,8 @@ namespace UnityEngine {
 			Time.frameDeltaTime = deltaTime * Time.timeScale;
 			Time.time += Time.frameDeltaTime;
 
-			foreach (MonoBehaviour mb in Live(false)) {
-				if (!mb.started) {
+			foreach (MonoBehaviour mb in Scripts()) {
+				if (!mb.started && Live(mb)) {
 					mb.started = true;
 					mb.Call("Start");
 				}
@@ -90,9 +89,11 @@ namespace UnityEngine {
 			}
 			StepCoroutines(false);
 			CallAll("LateUpdate");
-			foreach (MonoBehaviour mb in Live(true)) {
-				GUI.BeginCall();
-				mb.Call("OnGUI");
+			foreach (MonoBehaviour mb in Scripts()) {
+				if (mb.started && Live(mb)) {
+					GUI.BeginCall();
+					mb.Call("OnGUI");
+				}
 			}
 			GUI.EndFrame();
 			StepCoroutines(true);
