@@ -11,17 +11,6 @@ public class AppliancesTests : Scene {
 		return knob;
 	}
 
-	static ParticleEmitter Emitter(string name, GameObject parent) {
-		ParticleEmitter emitter = Add<ParticleEmitter>(Make(name, parent));
-		emitter.emit = false;
-		return emitter;
-	}
-
-	static void TakeOff(Disassemble part) {
-		part.OnDisassemble();
-		part.OnDisassemble();
-	}
-
 	[Fact]
 	public void D1_ToasterTimesTheToastAndPopsTheLever() {
 		GameObject body = Case("toaster");

@@ -29,8 +29,7 @@ public class LinkedTests : Scene {
 		gear.SendMessage("OnLinkedRotation", 90f);
 		Near(new Vector3(0f, 0.5f, 0f), gear.transform.position);
 
-		gear.GetComponent<Disassemble>().OnDisassemble();
-		gear.GetComponent<Disassemble>().OnDisassemble();
+		TakeOff(gear.GetComponent<Disassemble>());
 		Slide(drawer, 0.9f);
 		Near(new Vector3(0f, 0.5f, 0f), gear.transform.position);
 	}
@@ -305,11 +304,9 @@ public class LinkedTests : Scene {
 		jigsawRod.attachedObjects = new GameObject[] { Make("blade") };
 		Frames();
 
-		screw1.OnDisassemble();
-		screw1.OnDisassemble();
+		TakeOff(screw1);
 		Assert.Null(jigsaw.roller.transform.parent);
-		screw2.OnDisassemble();
-		screw2.OnDisassemble();
+		TakeOff(screw2);
 		Assert.Same(plate.transform, jigsaw.roller.transform.parent);
 		Assert.Equal(Vector3.forward, plate.constrainDirection);
 		Assert.True(plate.constrainMandatory);

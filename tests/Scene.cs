@@ -38,6 +38,18 @@ public abstract class Scene {
 		return AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
 	}
 
+	protected static ParticleEmitter Emitter(string name, GameObject parent) {
+		ParticleEmitter emitter = Add<ParticleEmitter>(Make(name, parent));
+		emitter.emit = false;
+		return emitter;
+	}
+
+	// Takes a part all the way off, as a hit or a linked part does.
+	protected static void TakeOff(Disassemble part) {
+		part.OnDisassemble();
+		part.OnDisassemble();
+	}
+
 	// A case with a rigidbody, for parts to come off.
 	protected static GameObject Case(string name = "case") {
 		GameObject body = Make(name);

@@ -164,8 +164,7 @@ public class SwitchesTests : Scene {
 		ParticleLinked steam = Add<ParticleLinked>(Make("steam"));
 		steam.emitterOnDelay = 0.1f;
 		steam.emitterOffDelay = 0.2f;
-		ParticleEmitter puff = Add<ParticleEmitter>(Make("puff", steam.gameObject));
-		puff.emit = false;
+		ParticleEmitter puff = Emitter("puff", steam.gameObject);
 		Frames();
 
 		steam.OnLinkedTouch(true);

@@ -274,8 +274,7 @@ public class TakingApartTests : Scene {
 		Disassemble lid = Part("lid", body, Vector3.up, 0.5f, Vector3.up);
 		Listener listener = Listen(lid);
 		Disassemble far = Part("far", body, Vector3.up, 0.5f, new Vector3(20f, 0f, 0f));
-		ParticleEmitter sparks = Add<ParticleEmitter>(Make("sparks"));
-		sparks.emit = false;
+		ParticleEmitter sparks = Emitter("sparks", null);
 		sparks.maxEmission = 50f;
 		GameObject blast = Make("blast");
 		blast.SetActive(false);
@@ -398,9 +397,8 @@ public class TakingApartTests : Scene {
 		Glass glass = Add<Glass>(pane);
 		glass.glass = Make("glass", pane);
 		Paint(glass.glass, Color.white);
-		GameObject shards = Make("shards", pane);
-		ParticleEmitter emitter = Add<ParticleEmitter>(shards);
-		emitter.emit = false;
+		ParticleEmitter emitter = Emitter("shards", pane);
+		GameObject shards = emitter.gameObject;
 		Add<WorldParticleCollider>(shards);
 		Frames();
 
@@ -475,8 +473,7 @@ public class TakingApartTests : Scene {
 		Assert.Equal(DisassembleState.Assembled, cover.disassembleState);
 		Assert.False(fallen);
 
-		screw.OnDisassemble();
-		screw.OnDisassemble();
+		TakeOff(screw);
 		Frames();
 		Assert.Equal(DisassembleState.Disassembled, cover.disassembleState);
 		Assert.NotNull(cover.rigidbody);
@@ -567,8 +564,7 @@ public class TakingApartTests : Scene {
 	[Fact]
 	public void A9_BodyEnteringWaterFastSplashes() {
 		AudioClip splashSound = Clip("splash");
-		ParticleEmitter splash = Add<ParticleEmitter>(Make("splash"));
-		splash.emit = false;
+		ParticleEmitter splash = Emitter("splash", null);
 		GameObject ripple = Make("ripple");
 		ripple.SetActive(false);
 		Splash water = Add<Splash>(Make("water"));
