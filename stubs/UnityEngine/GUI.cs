@@ -92,7 +92,7 @@ namespace UnityEngine {
 
 		// Draws what is inside the clip; true when the left button is released over that part.
 		internal static bool Draw(string kind, Rect r, string text, Texture image) {
-			Rect visible = Clip(r, groups.Count > 0 ? Top.clip : new Rect(0, 0, Screen.width, Screen.height));
+			Rect visible = Clip(r, Top.clip);
 			if (visible.width <= 0 || visible.height <= 0) {
 				return false;
 			}
