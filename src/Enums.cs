@@ -46,9 +46,9 @@ public enum ConstraintCondition
     Disassembled, Detach, LinkedDisassemble, SameName
 }
 
-public enum MovementState
+public static class MovementState
 {
-    MovingUp,
+    public const float MovingUp = 0.0f;
 }
 
 

@@ -67,7 +67,12 @@ public class AppliancesTests : Scene {
 		Near(Vector3.up, lever.transform.localPosition);
 		Assert.Equal(Vector3.one, spring.transform.localScale);
 		Assert.True(crust.color.r < 1f);
-		Assert.True(bread.breadSmoke.on);
+		Assert.False(slide.isOn);
+		Color browned = crust.color;
+		Frames(30);
+		Assert.Equal(browned, crust.color);
+		Assert.False(bread.breadSmoke.on);
+		Assert.True(heat.intensity < 0.5f);
 
 		Slide(lever, 0.1f, 0.9f);
 		second.OnLinkedTouch(true);
