@@ -88,6 +88,7 @@ public class Breakable : MonoBehaviour {
 			// detach
 			d.OnDisassemble();
 			d.OnDisassemble();
+			child.parent = null;
 		}
 
 		// break sound

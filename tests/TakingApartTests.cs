@@ -374,6 +374,7 @@ public class TakingApartTests : Scene {
 	public void A7_ExplosionBreaksWithoutTellingListenersAndExplodesTheChildren() {
 		GameObject vase = Case("vase");
 		Breakable breakable = Add<Breakable>(vase);
+		breakable.selfDestruct = true;
 		Listener listener = Listening(out breakable.breakListeners);
 		GameObject shard = Make("shard", vase, new Vector3(0f, 0.5f, 0f));
 		Add<PrepRigidbody>(shard);
@@ -385,6 +386,8 @@ public class TakingApartTests : Scene {
 		Frames();
 
 		Assert.True(shard.GetComponent<Disassemble>().isExploded);
+		Assert.False(vase);
+		Assert.Null(shard.transform.parent);
 		Assert.True(shard.rigidbody.velocity.y > 0f);
 		Assert.Empty(listener.names);
 	}
