@@ -53,7 +53,7 @@ public class ScreensTests : Scene {
 		Assert.Equal(suffix, screen.ScaleStr());
 		Assert.Same(screen.guiSkin.customStyles[(int)scale - 1], screen.ScaleStyle("Font"));
 		Assert.Same(screen.guiSkin.customStyles[(int)scale - 1].font, screen.guiSkin.font);
-		Assert.Null(screen.Icon(1));
+		Assert.Equal("stop" + suffix, screen.Icon(1).name);
 	}
 
 	[Fact]
@@ -189,7 +189,7 @@ public class ScreensTests : Scene {
 		Add<DynamicQuality>(Make("quality")).qualityList = new QualityItem[] {
 			Item("Fast|Good", "Disable", water), Item("Fantastic", "Disable", trees), Item("Good", "Enable", trees, "Renderer"),
 			recursive, Item("Good", "SetProperty", lamp, "Light", "enabled", "false"),
-			Item("Good", "SetProperty", lamp, "AudioSource", "priority", "5"), Item("Good", "SetProperty", sign, "TextMesh", "text", "Exit") };
+			Item("Good", "SetProperty", lamp, "AudioSource", "priority", "5"), Item("Good", "SetProperty", lamp, "AudioSource", "pitch", "2"), Item("Good", "SetProperty", sign, "TextMesh", "text", "Exit") };
 		Frames();
 
 		Assert.False(water.activeSelf);
@@ -200,6 +200,7 @@ public class ScreensTests : Scene {
 		Assert.False(light.enabled);
 		Assert.True(inner.enabled);
 		Assert.Equal(5, hum.priority);
+		Assert.Equal(2f, hum.pitch);
 		Assert.Equal("Exit", sign.GetComponent<TextMesh>().text);
 	}
 

@@ -18,9 +18,9 @@ namespace UnityEngine {
 
 	public class AudioSource : Behaviour {
 		public AudioClip clip;
-		public bool loop;
-		public bool playOnAwake = true;
-		public float pitch = 1f;
+		public bool loop { get; set; }
+		public bool playOnAwake { get; set; } = true;
+		public float pitch { get; set; } = 1f;
 		public AudioRolloffMode rolloffMode;
 		public int priority { get; set; } = 128;
 		float vol = 1f;

@@ -18,7 +18,7 @@ namespace UnityEngine {
 
 	public class Collider : Component {
 		public bool enabled { get; set; } = true;
-		public bool isTrigger;
+		public bool isTrigger { get; set; }
 
 		// A unit box through the transform.
 		public virtual Bounds bounds {
@@ -59,7 +59,7 @@ namespace UnityEngine {
 	}
 
 	public class MeshCollider : Collider {
-		public bool convex;
+		public bool convex { get; set; }
 	}
 
 	public class CharacterController : Collider {
@@ -68,11 +68,11 @@ namespace UnityEngine {
 	public class Rigidbody : Component {
 		public Vector3 velocity;
 		public Vector3 angularVelocity;
-		public float mass = 1f;
-		public float drag;
-		public float angularDrag = 0.05f;
-		public bool useGravity = true;
-		public bool isKinematic;
+		public float mass { get; set; } = 1f;
+		public float drag { get; set; }
+		public float angularDrag { get; set; } = 0.05f;
+		public bool useGravity { get; set; } = true;
+		public bool isKinematic { get; set; }
 		public RigidbodyConstraints constraints;
 		public RigidbodyInterpolation interpolation;
 		public Vector3 centerOfMass;
@@ -129,9 +129,9 @@ namespace UnityEngine {
 	}
 
 	public class SpringJoint : Joint {
-		public float spring;
-		public float damper;
-		public float maxDistance;
+		public float spring { get; set; }
+		public float damper { get; set; }
+		public float maxDistance { get; set; }
 	}
 
 	public struct ContactPoint {

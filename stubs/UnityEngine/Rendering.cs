@@ -8,7 +8,7 @@ namespace UnityEngine {
 	}
 
 	public class Camera : Behaviour {
-		public float fieldOfView = 60f;
+		public float fieldOfView { get; set; } = 60f;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 
 		// The first enabled camera on an active object tagged MainCamera.
@@ -127,9 +127,9 @@ namespace UnityEngine {
 	}
 
 	public class ParticleEmitter : Component {
-		public bool emit = true;
-		public float minEmission;
-		public float maxEmission;
+		public bool emit { get; set; } = true;
+		public float minEmission { get; set; }
+		public float maxEmission { get; set; }
 	}
 
 	// Counted as the emitters' collider; only its presence matters here.
@@ -205,8 +205,11 @@ namespace UnityEngine {
 
 	// There are no resource folders: nothing is there to load.
 	public static class Resources {
+		// No asset files here: every path loads a blank placeholder texture named after the path.
 		public static Object Load(string path) {
-			return null;
+			Texture2D blank = new Texture2D(0, 0);
+			blank.name = path;
+			return blank;
 		}
 
 		public static void UnloadUnusedAssets() {
