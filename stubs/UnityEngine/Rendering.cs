@@ -203,9 +203,8 @@ namespace UnityEngine {
 		}
 	}
 
-	// There are no resource folders: nothing is there to load.
+	// There are no resource folders: every path loads a blank placeholder texture named after it.
 	public static class Resources {
-		// No asset files here: every path loads a blank placeholder texture named after the path.
 		public static Object Load(string path) {
 			Texture2D blank = new Texture2D(0, 0);
 			blank.name = path;
