@@ -75,8 +75,7 @@ public class BaseScrollingGUI : BaseGUI
 			{
 				// tapCount 0 skips taps, and lastTouchCount below 2 skips lifts that end a
 				// two-finger touch. Example: a 6-pixel last move gives velocity 120 and easing
-				// time min(120/20,1)=1. When both axes are allowed, the y line overwrites
-				// inertiaDuration.
+				// time min(120/20,1)=1. When both axes are allowed, the faster one sets it.
 				if (Input.GetTouch(0).tapCount == 0 && lastTouchCount < 2)
 				{
 					timeTouchPhaseEnded = Time.time;
@@ -88,7 +87,7 @@ public class BaseScrollingGUI : BaseGUI
 					if (scrollDirection == Vector2.zero || scrollDirection == Vector2.up)
 					{
 						scrollVelocityY = 20.0f * previousDeltaY;
-						inertiaDuration = Mathf.Min(Mathf.Abs(scrollVelocityY) / 20.0f, 1.0f);
+						inertiaDuration = Mathf.Min(Mathf.Max(Mathf.Abs(scrollVelocityX), Mathf.Abs(scrollVelocityY)) / 20.0f, 1.0f);
 					}
 				}
 			}
@@ -109,7 +108,7 @@ public class BaseScrollingGUI : BaseGUI
 				scrollPosition.y += deltaY * Time.deltaTime;
 
 				// Zeroing both velocities ends the easing until the next release.
-				if (f >= inertiaDuration)
+				if (f >= 1.0f)
 				{
 					scrollVelocityX = 0.0f;
 					scrollVelocityY = 0.0f;
@@ -177,7 +176,7 @@ public class BaseScrollingGUI : BaseGUI
 						if (scrollDirection == Vector2.zero || scrollDirection == Vector2.up)
 						{
 							scrollVelocityY = mouseDeltaY / (timeTouchPhaseEnded - timeTouchPhaseStarted);
-							inertiaDuration = Mathf.Min(Mathf.Abs(scrollVelocityY) / 50.0f, 1.0f);
+							inertiaDuration = Mathf.Min(Mathf.Max(Mathf.Abs(scrollVelocityX), Mathf.Abs(scrollVelocityY)) / 50.0f, 1.0f);
 						}
 
 						isDragging = false;

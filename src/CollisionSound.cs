@@ -24,6 +24,7 @@ public class CollisionSound : MonoBehaviour {
 	static GameObject[] audioSources;
 	
 	bool isColliding;
+	AudioSource playingSource;
 	
 	protected void Start () {
 		// The first instance creates the array, and any slot left null, such as after its object
@@ -45,6 +46,14 @@ public class CollisionSound : MonoBehaviour {
 		if (distate == DisassembleState.Disassembled && collisionIndex < collisionSounds.Length) {
 			collisionSound = collisionSounds[collisionIndex];
 			collisionIndex++;
+		}
+	}
+			
+	// A sound cut short by this object's destruction frees its pool slot.
+	protected void OnDestroy() {
+		if (playingSource) {
+			playingSource.clip = null;
+			playingSource.name = "Collision sound";
 		}
 	}
 			
@@ -93,7 +102,7 @@ public class CollisionSound : MonoBehaviour {
 			AudioSource audiosrc = null;
 			for (int i=0; i<maxSounds; i++) {
 				// A slot is free when its clip is null; the clip is cleared again after playback
-				// ends.
+				// ends, or when the object that plays it is destroyed.
 				if (audioSources[i].audio.clip == null) {
 					go = audioSources[i];
 					audiosrc = audioSources[i].audio;
@@ -106,6 +115,7 @@ public class CollisionSound : MonoBehaviour {
 				go.name = "Collision sound "+name;
 				go.transform.position = transform.position;
 				audiosrc.clip = collisionSound;
+				playingSource = audiosrc;
 				// Loudness follows impact speed: a hit at 5 plays at 0.5, and AudioSource clamps
 				// anything above 10 to full volume.
 				audiosrc.volume = hitmag / 10;
@@ -116,6 +126,7 @@ public class CollisionSound : MonoBehaviour {
 					
 				audiosrc.clip = null;
 				go.name = "Collision sound";
+				playingSource = null;
 			}
 			
 			// destroy glass

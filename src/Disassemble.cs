@@ -44,6 +44,7 @@ public class Disassemble : MonoBehaviour {
 
   protected void Start() {
     constrainDirection = constrainDirection.normalized;
+    rotationDirection = rotationDirection.normalized;
     lastRigidbodyDieTime = Time.time;
   }
 
@@ -156,8 +157,7 @@ public class Disassemble : MonoBehaviour {
     if (collider is MeshCollider || collider is BoxCollider) {
       MeshCollider[] cols = GetComponentsInChildren<MeshCollider>();
       foreach (MeshCollider col in cols) {
-        bool temp = col.convex;
-        col.convex = temp;
+        col.convex = true;
       }
       BoxCollider[] cols2 = GetComponentsInChildren<BoxCollider>();
       foreach (BoxCollider col in cols2) {
@@ -534,8 +534,7 @@ public class Disassemble : MonoBehaviour {
       print("set "+this+" convex");
       MeshCollider[] cols = GetComponentsInChildren<MeshCollider>();
       foreach (MeshCollider col in cols) {
-        bool temp = col.convex;
-        col.convex = temp;
+        col.convex = true;
       }
       
       BoxCollider[] cols2 = GetComponentsInChildren<BoxCollider>();

@@ -78,7 +78,7 @@ public class DynamicQuality : MonoBehaviour
 						info.SetValue(c, bool.Parse(item.variableValue), null);    	
 					}
 					else if (info.PropertyType == typeof(float)) {
-						info.SetValue(c, float.Parse(item.variableValue), null);
+						info.SetValue(c, float.Parse(item.variableValue, System.Globalization.CultureInfo.InvariantCulture), null);
 					}	
 					else if (info.PropertyType == typeof(int)) {
 						info.SetValue(c, int.Parse(item.variableValue), null);    	

@@ -276,7 +276,10 @@ public class Elevator : MonoBehaviour {
 			elevatorDoor.ResetDoorButtons();
 		
 			// get close to request floor, but still not there, then land
-			if (IsLanded(floorRequestIndex)) {
+			if (floorRequestIndex == -1) { // request cancelled
+				elevatorState = ElevatorState.Stopped;
+			}
+			else if (IsLanded(floorRequestIndex)) {
 				if (downButtons[floorRequestIndex] != null && downButtons[floorRequestIndex].isOn) {
 					downButtons[floorRequestIndex].OnTouch();
 				}
@@ -332,9 +335,9 @@ public class Elevator : MonoBehaviour {
 					//destination is below break moving down
 					elevatorState = (elevatorState == ElevatorState.MovingDown) ? ElevatorState.LandingDown : ElevatorState.LandingUp;
 					if (prevState == ElevatorState.MovingUp || prevState == ElevatorState.MovingDown) {
+						audio.Pause();
 						audio.PlayOneShot(motorStopSound);
 						audio.PlayOneShot(dingDongSound);
-						audio.Pause();
 					}
 				}
 				else if (prevState == ElevatorState.Stopped) {

@@ -66,6 +66,7 @@ public class LEDTexture : MonoBehaviour
 		else
 		{
 			GetComponent<Renderer>().materials[materialIndex].mainTexture = tex;
+			GetComponent<Renderer>().materials[materialIndex].mainTextureOffset = texOffset;
 		}
 		
 		if(!highlightOnSelect)

@@ -13,6 +13,7 @@ public class LinkedMovementCurve : MonoBehaviour {
 	private Disassemble dis;
 	private Vector3 oriPosition; 
 	private Quaternion oriRotation; 	
+	private Vector3 oriScale;
 	private bool canOn = true;
 	
 	protected void Start () {
@@ -22,6 +23,7 @@ public class LinkedMovementCurve : MonoBehaviour {
 		dis = GetComponent<Disassemble>();
 		oriPosition = transform.localPosition;
 		oriRotation = transform.localRotation;
+		oriScale = transform.localScale;
 	}
 	
 	public void OnLinkedRotation(float angle) {
@@ -59,7 +61,7 @@ public class LinkedMovementCurve : MonoBehaviour {
 		}
 		if (linkedScaleDirection != Vector3.zero)
 		{
-			transform.localScale = scalevec;						
+			transform.localScale = oriScale + scalevec;						
 		}		
 	}
 	

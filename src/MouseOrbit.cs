@@ -424,7 +424,7 @@ public class MouseOrbit : MonoBehaviour {
 		// anchor based on what you clicked
 		if (attachToCenterOfMass)
 		{
-			Vector3 anchor = transform.TransformDirection(hit.rigidbody.centerOfMass) + hit.rigidbody.transform.position;
+			Vector3 anchor = hit.rigidbody.transform.TransformDirection(hit.rigidbody.centerOfMass) + hit.rigidbody.transform.position;
 			anchor = springJoint.transform.InverseTransformPoint(anchor);
 			springJoint.anchor = anchor;
 		}

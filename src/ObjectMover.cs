@@ -12,7 +12,7 @@ public class ObjectMover : MonoBehaviour {
 		prevPos = transform.position;
 		relativePos = new Vector3[gameObjects.Length];
 		for (int i = 0; i < gameObjects.Length; i++) {
-			relativePos[i] = gameObjects[i].transform.position - transform.position;
+			relativePos[i] = transform.InverseTransformDirection(gameObjects[i].transform.position - transform.position);
 		}
 	}
 	

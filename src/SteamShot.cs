@@ -63,7 +63,8 @@ public class SteamShot : MonoBehaviour {
 				isOn = false;
 				shootWater = false;
 				canOn = false;
-				pumpAudioSrc.Pause();
+				if(pumpAudioSrc)
+					pumpAudioSrc.Pause();
 				renderer.materials[0].mainTexture = offButtons;
 				break;
 			}
@@ -96,10 +97,10 @@ public class SteamShot : MonoBehaviour {
 		foreach(ParticleEmitter emitter in emitters2)
 			if(emitter.name == emitterName)
 				emitter.emit = isOn && shootWater;
-		if(isOn && shootWater && !pumpAudioSrc.isPlaying)
+		if(isOn && shootWater && pumpAudioSrc && !pumpAudioSrc.isPlaying)
 			pumpAudioSrc.Play();
 		else if(!isOn || !shootWater) {
-			if(pumpAudioSrc.isPlaying)
+			if(pumpAudioSrc && pumpAudioSrc.isPlaying)
 				pumpAudioSrc.Pause();
 		}
 	}

@@ -2,7 +2,7 @@
  * Detects a single-finger tap with a two-state machine whose state lives in static fields shared
  * by every caller. State 0 waits for one touch in the Began phase and records its position. State
  * 1 waits for that touch to end, then sets tapCount to 1 if it moved less than 10 × scale pixels,
- * or to 0 otherwise.
+ * or to 0 otherwise. Each later update sets it back to 0.
  */
 using UnityEngine;
 
@@ -26,6 +26,7 @@ public class TouchTracker
 		// changed since we were last invoked
 		if (lastUpdateFrame == Time.frameCount)
 			return;
+		tapCount = 0;
 
 		switch (trackingState)
 		{
@@ -56,8 +57,7 @@ public class TouchTracker
 					touchEndedPos = Input.GetTouch(0).position;
 					if ((touchEndedPos - touchBeganPos).magnitude < (10.0f * scale))
 					{
-						// tapCount is written only when a touch ends, so it keeps its value
-						// through later frames until the next one ends.
+						// tapCount is 1 only in the frame in which the touch ends.
 						tapCount = 1;
 					}
 					else

@@ -118,6 +118,9 @@ public class WaterShot : MonoBehaviour {
 		currentTime = 0;
 		isOn = false;
 		TurnOnOffWater();
+		if(canOn)
+			foreach(GameObject obj in otherButtons)
+				obj.SendMessage("OnButtonEnable", true, SendMessageOptions.DontRequireReceiver);
 		if(!isOn && offSoundClip && pumpAudioSrc) {
 			// Pause sound then put off sfx
 			pumpAudioSrc.Pause();

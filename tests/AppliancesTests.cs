@@ -224,10 +224,13 @@ public class AppliancesTests : Scene {
 		WaterShot water = Add<WaterShot>(Pressable("water", new Vector3(2f, 0f, 0f)));
 		steam.portafilterTargets = water.portafilterTargets = filters;
 		steam.pumpSoundClip = water.pumpSoundClip = Clip("pump");
-		steam.otherButtons = water.otherButtons = new GameObject[0];
+		steam.otherButtons = new GameObject[0];
+		water.extractionTime = 1f;
 		Disassemble steamKnob = Dial("steam knob", null, 90f, steam.gameObject);
 		Disassemble waterKnob = Dial("water knob", null, 90f, water.gameObject);
 		ParticleEmitter[] jets = filters[1].GetComponentsInChildren<ParticleEmitter>();
+		EspressoShot single = Shot("single", new Vector3(4f, 0f, 0f), filters);
+		water.otherButtons = new GameObject[] { single.gameObject };
 		Frames();
 
 		Turn(waterKnob, 20f);
@@ -245,6 +248,9 @@ public class AppliancesTests : Scene {
 		Assert.True(jets[1].emit);
 		Turn(waterKnob, 3f);
 		Assert.False(jets[1].emit);
+		Assert.Same(single.offButtons, single.renderer.material.mainTexture);
+		Frames(60);
+		Assert.Same(single.onButtons, single.renderer.material.mainTexture);
 	}
 
 	[Fact]
@@ -640,6 +646,13 @@ public class AppliancesTests : Scene {
 		Assert.InRange(lift.elevator.transform.position.y, 0.3f, 2.5f);
 		Near(new Vector3(3f, 6f - lift.elevator.transform.position.y, 0f), lift.counterweight.transform.position);
 		Near(lift.elevator.transform.position, lift.ropeStarts[0].transform.position);
+		while (lift.elevatorState == ElevatorState.MovingUp) {
+			Frames();
+		}
+		lift.liftButtons[1].OnTouch();
+		Frames();
+		Assert.Equal(ElevatorState.Stopped, lift.elevatorState);
+		lift.liftButtons[1].OnTouch();
 		Frames(400);
 		Assert.Equal(ElevatorState.Stopped, lift.elevatorState);
 		Assert.Equal(3f, lift.elevator.transform.position.y, 2);
@@ -684,6 +697,7 @@ public class AppliancesTests : Scene {
 		door.openAngle = 90f;
 		door.doorOpeningDuration = 1f;
 		door.doorTimeout = 1f;
+		door.mainGear.transform.rotation = Quaternion.Euler(0f, 0f, 30f);
 		Listener listener = Listening(out door.elevatorDoorListeners);
 		Frames();
 
@@ -691,7 +705,7 @@ public class AppliancesTests : Scene {
 		Assert.Equal(ElevatorDoorState.Opening, door.doorState);
 		Assert.True(door.audio.isPlaying);
 		Frames(25);
-		Assert.Equal(45f, door.mainGear.transform.localEulerAngles.z, 0);
+		Assert.Equal(75f, door.mainGear.transform.localEulerAngles.z, 0);
 		Frames(26);
 		Assert.Equal(ElevatorDoorState.Open, door.doorState);
 		Assert.Equal(90f, listener.Of<float>("OnLinkedRotation")[listener.Of<float>("OnLinkedRotation").Count - 1], 2);

@@ -57,10 +57,12 @@ public class LinkedTests : Scene {
 		needle.linkedTranslationDirection = Vector3.up;
 		needle.scaleX = 90f;
 		needle.scaleY = 2f;
+		needle.linkedScaleDirection = Vector3.up;
 		Frames();
 
 		Turn(lever, 45f);
 		Assert.Equal(2f, needle.transform.position.y, 4);
+		Near(new Vector3(1f, 2f, 1f), needle.transform.localScale);
 		Turn(lever, 60f);
 		Assert.Equal(1f + 2f * 20f / 27f, needle.transform.position.y, 4);
 		Turn(lever, 90f);
@@ -227,6 +229,7 @@ public class LinkedTests : Scene {
 		Disassemble loose = Part("loose", null, Vector3.up, 1f, new Vector3(-1f, 0f, 0f));
 		loose.disassembleState = DisassembleState.Disassembled;
 		mover.gameObjects = new GameObject[] { box, outside, loose.gameObject };
+		lift.transform.rotation = Quaternion.Euler(0f, 0f, 90f);
 		Frames();
 
 		lift.transform.position = Vector3.up;
@@ -236,7 +239,7 @@ public class LinkedTests : Scene {
 		Assert.Equal(new Vector3(-1f, 0f, 0f), loose.transform.position);
 
 		mover.allowMovement = false;
-		lift.transform.rotation = Quaternion.Euler(0f, 0f, 90f);
+		lift.transform.rotation = Quaternion.Euler(0f, 0f, 180f);
 		Frames();
 		Near(new Vector3(0f, 2f, 0f), box.transform.position);
 	}

@@ -116,23 +116,24 @@ public class ScreensTests : Scene {
 	}
 
 	[Theory]
-	[InlineData(0f, -324f)]
-	[InlineData(1f, 0f)]
-	public void E2_TouchDragScrollsAndEasesOut(float onlyUp, float x) {
+	[InlineData(0f, 10f, -324f)]
+	[InlineData(1f, 10f, 0f)]
+	[InlineData(0f, 0f, -324f)]
+	public void E2_TouchDragScrollsAndEasesOut(float onlyUp, float dy, float x) {
 		BaseScrollingGUI.scrollPosition = Vector2.zero;
 		Add<BaseScrollingGUI>(Make("list")).scrollDirection = onlyUp * Vector2.up;
 		Input.SetTouches(Finger(TouchPhase.Began, 100f, 100f));
 		Frames();
-		Input.SetTouches(Finger(TouchPhase.Moved, 130f, 110f));
+		Input.SetTouches(Finger(TouchPhase.Moved, 130f, 100f + dy));
 		Frames();
-		Assert.Equal(new Vector2(x == 0f ? 0f : -30f, 10f), BaseScrollingGUI.scrollPosition);
-		Input.SetTouches(Finger(TouchPhase.Ended, 130f, 110f));
+		Assert.Equal(new Vector2(x == 0f ? 0f : -30f, dy), BaseScrollingGUI.scrollPosition);
+		Input.SetTouches(Finger(TouchPhase.Ended, 130f, 100f + dy));
 		Frames(60);
 		Vector2 eased = BaseScrollingGUI.scrollPosition;
 		Frames(10);
 
 		Assert.Equal(x, eased.x, 0);
-		Assert.Equal(108f, eased.y, 0);
+		Assert.Equal(dy * 10.8f, eased.y, 0);
 		Assert.Equal(eased, BaseScrollingGUI.scrollPosition);
 	}
 
@@ -190,7 +191,10 @@ public class ScreensTests : Scene {
 			Item("Fast|Good", "Disable", water), Item("Fantastic", "Disable", trees), Item("Good", "Enable", trees, "Renderer"),
 			recursive, Item("Good", "SetProperty", lamp, "Light", "enabled", "false"),
 			Item("Good", "SetProperty", lamp, "AudioSource", "priority", "5"), Item("Good", "SetProperty", lamp, "AudioSource", "pitch", "2"), Item("Good", "SetProperty", sign, "TextMesh", "text", "Exit") };
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
 		Frames();
+		System.Globalization.CultureInfo.CurrentCulture = culture;
 
 		Assert.False(water.activeSelf);
 		Assert.True(trees.activeSelf);
@@ -232,6 +236,8 @@ public class ScreensTests : Scene {
 			Frames();
 			Assert.Equal(end < 120f ? 1 : 0, TouchTracker.GetTapCount());
 		}
+		TouchTracker.UpdateTapCount(2f);
+		Assert.Equal(0, TouchTracker.GetTapCount());
 	}
 
 	[Fact]

@@ -325,6 +325,7 @@ public class TakingApartTests : Scene {
 		Disassemble screw = Part("screw", top.gameObject, Vector3.up, 0.1f, new Vector3(0f, 0.5f, 0f));
 		Disassemble nut = Part("nut", null, Vector3.up, 0.1f, new Vector3(0f, -1f, 0f));
 		nut.canExplode = false;
+		MeshCollider mesh = Add<MeshCollider>(Make("mesh", top.gameObject));
 		Frames();
 
 		MakeBomb().SendMessage("OnBomb");
@@ -336,6 +337,7 @@ public class TakingApartTests : Scene {
 		Assert.Null(screw.transform.parent);
 		Assert.NotNull(screw.rigidbody);
 		Assert.Equal(DisassembleState.Assembled, nut.disassembleState);
+		Assert.True(mesh.convex);
 	}
 
 	[Fact]
@@ -535,6 +537,9 @@ public class TakingApartTests : Scene {
 		Assert.Equal(0.5f, source.volume);
 		Assert.True(GameObject.Find("Collision sound pot2").audio.isPlaying);
 		Assert.Null(GameObject.Find("Collision sound pot3"));
+		Object.Destroy(pots[1]);
+		Frames();
+		Assert.Null(GameObject.Find("Collision sound pot2"));
 
 		Frames(30);
 		Assert.Null(source.clip);
