@@ -72,10 +72,10 @@ public class Disassemble : MonoBehaviour {
   }
     
   protected void OnCollisionEnter(Collision collision) {
-    bool omg = false;
+    bool hitSelf = false;
     foreach (ContactPoint contact in collision.contacts) {
       if (contact.thisCollider.gameObject == gameObject) {
-        omg = true;
+        hitSelf = true;
         break;
       } else if (contact.thisCollider.transform.IsChildOf(transform)) {
         if (contact.thisCollider.gameObject.GetComponent<Disassemble>() != null && contact.thisCollider.gameObject.GetComponent<Disassemble>().collisionThreshold != Mathf.Infinity) {
@@ -85,7 +85,7 @@ public class Disassemble : MonoBehaviour {
       }
     }
 
-    if (!omg) {
+    if (!hitSelf) {
       return;
     }
     
@@ -226,9 +226,9 @@ public class Disassemble : MonoBehaviour {
       rigidbody.useGravity = true;
       if (transform.parent) {
         Joint[] s = transform.parent.GetComponents<Joint>();
-        foreach (Joint sring in s) {
-          if (sring.connectedBody == rigidbody) {
-            Destroy(sring);
+        foreach (Joint joint in s) {
+          if (joint.connectedBody == rigidbody) {
+            Destroy(joint);
           }
         }
       }

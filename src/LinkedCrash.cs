@@ -9,8 +9,8 @@ public class LinkedCrash : MonoBehaviour {
 		foreach(GameObject g in onCollisionWith) {
 			if (other.gameObject == g) {
 				print ("linked crash disassemble");
-				foreach(GameObject drg in disassembleThese) {
-					Disassemble d = drg.GetComponent<Disassemble>();
+				foreach(GameObject part in disassembleThese) {
+					Disassemble d = part.GetComponent<Disassemble>();
 					if (d) {
 						d.OnDisassemble();
 						d.OnDisassemble();

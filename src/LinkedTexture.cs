@@ -60,9 +60,9 @@ public class LinkedTexture : MonoBehaviour {
 				{
 					renderer.materials[materialIndex].mainTextureScale += scalevec;						
 					if (renderer.materials[materialIndex].HasProperty("_BumpMap")) {
-						Vector2 ofs = renderer.materials[materialIndex].GetTextureScale("_BumpMap");
-						ofs += scalevec;
-						renderer.materials[materialIndex].SetTextureScale("_BumpMap", ofs);
+						Vector2 bumpScale = renderer.materials[materialIndex].GetTextureScale("_BumpMap");
+						bumpScale += scalevec;
+						renderer.materials[materialIndex].SetTextureScale("_BumpMap", bumpScale);
 					}					
 				}
 				deltaangle = 0;

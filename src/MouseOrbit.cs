@@ -560,10 +560,10 @@ public class MouseOrbit : MonoBehaviour {
 	public Transform FindHitTargetTransform(Transform colliderTrans) {
 		// find the touchanim object upward
 		TouchAnim target = colliderTrans.GetComponent<TouchAnim>();
-		Transform retset = colliderTrans;
+		Transform targetTransform = colliderTrans;
 		while (!target && colliderTrans.parent) {
 			target = colliderTrans.parent.GetComponent<TouchAnim>();
-			retset = colliderTrans.parent;
+			targetTransform = colliderTrans.parent;
 			colliderTrans = colliderTrans.parent;
 		}
 		if (target) {
@@ -577,7 +577,7 @@ public class MouseOrbit : MonoBehaviour {
 				this.target = null;
 			}
 		}
-		return retset;
+		return targetTransform;
 	}
 	
 	public Transform GetCameraTarget() {

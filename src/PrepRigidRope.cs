@@ -32,8 +32,8 @@ public class PrepRigidRope : MonoBehaviour {
 			}
 			
 			Joint[] ropeSegJoints = conRope.rope.GetComponentsInChildren<Joint>();
-			foreach (Joint ltj in ropeSegJoints) {
-				Destroy(ltj);
+			foreach (Joint ropeSegJoint in ropeSegJoints) {
+				Destroy(ropeSegJoint);
 			}		
 			
 			PrepRigidbody[] ropeSegs = conRope.rope.GetComponentsInChildren<PrepRigidbody>();
