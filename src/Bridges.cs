@@ -39,7 +39,7 @@ public class TouchAnim : MonoBehaviour
 				
 				// Green when there is no Disassemble component or its CanDrag returns true, red
 				// otherwise; the same choice is made on every pass of the loop below.
-				Disassemble disassembleScript = (Disassemble)gameObject.GetComponent(typeof(Disassemble));
+				Disassemble disassembleScript = GetComponent<Disassemble>();
 				
 				for (int i = 0; i < renderer.materials.Length; i++)
 				{
@@ -64,7 +64,7 @@ public class TouchAnim : MonoBehaviour
 				{
 					// Enumerating a transform visits only its direct children, so deeper
 					// descendants are not highlighted.
-					TouchAnimLinked linkedTA = (TouchAnimLinked)childTransform.GetComponent(typeof(TouchAnimLinked));
+					TouchAnimLinked linkedTA = childTransform.GetComponent<TouchAnimLinked>();
 					if (linkedTA)
 						linkedTA.OnLinkedSelected(selectedColor);
 				}
@@ -86,7 +86,7 @@ public class TouchAnim : MonoBehaviour
 				// Unhighlight linked
 				foreach (Transform childTransform in transform)
 				{
-					TouchAnimLinked linkedTA = (TouchAnimLinked)childTransform.GetComponent(typeof(TouchAnimLinked));
+					TouchAnimLinked linkedTA = childTransform.GetComponent<TouchAnimLinked>();
 					if (linkedTA)
 						linkedTA.OnLinkedDeselected();
 				}

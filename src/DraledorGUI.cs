@@ -34,13 +34,13 @@ public class DraledorGUI : BaseGUI
 	{
 		if(buttonMenuHeight < 300 && buttonMenuOpening)
 		{
-			buttonMenuHeight += (int)((2000f) * ((Time.timeScale == 0f) ? 1f : Time.deltaTime / Time.timeScale));
+			buttonMenuHeight += (int)(2000f * ((Time.timeScale == 0f) ? 1f : Time.deltaTime / Time.timeScale));
 			if(buttonMenuHeight > 300)
 				buttonMenuHeight = 300;
 		}
 		else if(buttonMenuHeight > 0 && !buttonMenuOpening)
 		{
-			buttonMenuHeight -= (int)((2000f) * ((Time.timeScale == 0f) ? 1f : Time.deltaTime / Time.timeScale));
+			buttonMenuHeight -= (int)(2000f * ((Time.timeScale == 0f) ? 1f : Time.deltaTime / Time.timeScale));
 			if(buttonMenuHeight < 0)
 				buttonMenuHeight = 0;
 		}
