@@ -170,6 +170,11 @@ public abstract class Scene {
 		return go;
 	}
 
+	// One finger on the screen at (x, y), moved dx along x over the last 0.02 s.
+	protected static Touch Finger(TouchPhase phase, float x, float y, float dx = 0f) {
+		return new Touch { phase = phase, position = new Vector2(x, y), deltaPosition = new Vector2(dx, 0f), deltaTime = 0.02f };
+	}
+
 	protected static void Click(Vector3 world) {
 		Press(ScreenOf(world));
 		Release();

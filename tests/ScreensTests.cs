@@ -111,10 +111,6 @@ public class ScreensTests : Scene {
 		Assert.False(song.isPlaying || ears.enabled);
 	}
 
-	static Touch Finger(TouchPhase phase, float x, float y) {
-		return new Touch { phase = phase, position = new Vector2(x, y) };
-	}
-
 	[Theory]
 	[InlineData(0f, 10f, -324f)]
 	[InlineData(1f, 10f, 0f)]

@@ -217,22 +217,18 @@ public class TakingApartTests : Scene {
 		Assert.Equal(target, orbit.GetCameraTarget().position);
 	}
 
-	static Touch Finger(TouchPhase phase, Vector2 position, Vector2 delta) {
-		return new Touch { phase = phase, position = position, deltaPosition = delta, deltaTime = 0.02f };
-	}
-
 	[Fact]
 	public void A4_TouchOrbitsWithOneFingerAndPinchZoomsWithTwo() {
 		Application.platform = RuntimePlatform.Android;
 		MouseOrbit orbit = MainCamera(new Vector3(0f, 0f, -5f));
 		Frames();
-		Input.SetTouches(Finger(TouchPhase.Moved, new Vector2(500f, 300f), new Vector2(10f, 0f)));
+		Input.SetTouches(Finger(TouchPhase.Moved, 500f, 300f, 10f));
 		Input.SetAxis("Mouse X", 1f);
 		Frames();
 		Assert.True(orbit.transform.position.x < -0.1f);
 
 		float distance = orbit.transform.position.magnitude;
-		Input.SetTouches(Finger(TouchPhase.Moved, new Vector2(300f, 300f), new Vector2(-100f, 0f)), Finger(TouchPhase.Moved, new Vector2(700f, 300f), new Vector2(100f, 0f)));
+		Input.SetTouches(Finger(TouchPhase.Moved, 300f, 300f, -100f), Finger(TouchPhase.Moved, 700f, 300f, 100f));
 		Frames();
 		Assert.True(orbit.transform.position.magnitude < distance - 0.01f);
 	}
