@@ -144,10 +144,7 @@ public class TakingApartTests : Scene {
 		Disassemble knob = Knob("knob", body, 90f);
 		Listener listener = Listen(knob);
 		Frames();
-		knob.GetComponent<TouchAnim>().OnSelected();
-
-		Assert.True(knob.StartDrag(OnCircle(0f)));
-		knob.DoDrag(OnCircle(0f));
+		Grab(knob, OnCircle(0f));
 		knob.DoDrag(OnCircle(45f));
 		Assert.Equal(45f, knob.transform.localEulerAngles.z, 3);
 		knob.ResetProgressRotation();
